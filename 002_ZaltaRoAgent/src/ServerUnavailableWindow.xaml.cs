@@ -1,0 +1,69 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+
+namespace ZaltaRo.Agent
+{
+    public partial class ServerUnavailableWindow : Window
+    {
+        private readonly Func<Task<(bool ok, bool unauth)>> _checkAsync;
+
+        /// <summary>
+        /// The check returns ok and unauth; only a result with unauth set closes the dialog,
+        /// otherwise it stays open for another retry.
+        /// </summary>
+        public ServerUnavailableWindow(Func<Task<(bool ok, bool unauth)>> checkAsync)
+        {
+            InitializeComponent();
+            _checkAsync = checkAsync;
+        }
+
+        public bool HasValidBearer { get; private set; }
+
+        /// <summary>
+        /// The button is disabled while the check runs so clicks cannot start overlapping checks;
+        /// finally re-enables it on every path.
+        /// </summary>
+        private async void RetryButton_Click(object sender, RoutedEventArgs e)
+        {
+            RetryButton.IsEnabled = false;
+            StatusTextBlock.Visibility = Visibility.Visible;
+            StatusTextBlock.Text = ph.tm.CE();
+            StatusTextBlock.Foreground = System.Windows.Media.Brushes.Gray;
+
+            try
+            {
+                var result = await _checkAsync();
+                var ok = result.ok;
+                // HasValidBearer takes the ok flag, and DialogResult is true even when ok is
+                // false.
+                if (result.unauth)
+                {
+                    HasValidBearer = ok;
+                    DialogResult = true;
+                    Close();
+                    return;
+                }
+
+                StatusTextBlock.Text = ph.tm.Ce();
+                StatusTextBlock.Foreground = System.Windows.Media.Brushes.DarkOrange;
+            }
+            catch (Exception)
+            {
+                StatusTextBlock.Text = ph.tm.Ce();
+                StatusTextBlock.Foreground = System.Windows.Media.Brushes.DarkOrange;
+            }
+            finally
+            {
+                RetryButton.IsEnabled = true;
+            }
+        }
+
+        private void QuitButton_Click(object sender, RoutedEventArgs e)
+        {
+            // False tells the caller the user chose to quit rather than retry.
+            DialogResult = false;
+            Close();
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using ZaltaRo.Contracts.Dtos;
+using ZaltaRo.Contracts.HTTP.Base;
+using ZaltaRo.Contracts.Models;
+
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace AppClient;
+
+/// <summary>
+/// Read-only client for brands within a category.
+/// </summary>
+public class LecaloBrandsClient : ILecaloBrandsClient
+{
+    private ApiClient _appBaseclient;
+
+    public LecaloBrandsClient(ApiClient client)
+    {
+        _appBaseclient = client;
+    }
+
+    public async Task<PagedResult<LecaloBrandDto>> GetBrandsByCategoryId(
+        int categoryId,
+        int pageNumber = 1,
+        int pageSize = 10,
+        CancellationToken cancellationToken = default)
+    {
+        // Paging is always sent; the defaults ask for page 1 with 10 items.
+        var queryParams = new Dictionary<string, object>
+        {
+            { nameof(pageNumber), pageNumber },
+            { nameof(pageSize), pageSize }
+        };
+
+        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloBrandDto>>(
+            MethodEnum.Get,
+            $"api/lecalo-brand/by-category/{categoryId}",
+            queryParams,
+            cancellationToken: cancellationToken
+        );
+
+        return result;
+    }
+}

@@ -1,0 +1,25 @@
+using ZaltaRo.Contracts.Dtos;
+using ZaltaRo.Contracts.HTTP.Base;
+
+namespace AppClient;
+
+/// <summary>
+/// Reads the profile of whoever the ApiClient is authenticated as.
+/// </summary>
+public class UsersClient : IUsersClient
+{
+    private ApiClient _appBaseclient;
+
+    public UsersClient(ApiClient client)
+    {
+        _appBaseclient = client;
+    }
+
+    public async Task<UserDto> GetCurrentUser(CancellationToken cancellationToken = default)
+    {
+        return await _appBaseclient.Request<Dictionary<string, object>, UserDto>(
+            MethodEnum.Get,
+            "api/user/me",
+            cancellationToken: cancellationToken);
+    }
+}

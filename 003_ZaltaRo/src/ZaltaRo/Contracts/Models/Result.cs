@@ -1,0 +1,24 @@
+namespace ZaltaRo.Contracts.Models;
+
+public class Result
+{
+    public bool Succeeded { get; init; }
+
+    /// <summary>
+    /// Errors defaults to an empty array, so a success result never has null Errors.
+    /// </summary>
+    public string[] Errors { get; init; } = Array.Empty<string>();
+
+    public static Result Success()
+
+    => new() { Succeeded = true };
+
+
+
+    /// <summary>
+    /// With no arguments this gives a failure with an empty error list.
+    /// </summary>
+    public static Result Failure(params string[] errors)
+
+    => new() { Succeeded = false, Errors = errors };
+}
