@@ -44,7 +44,7 @@ public class AdminSupportClient : IAdminSupportClient
         return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
             MethodEnum.Get,
             "api/admin/support/tickets",
-            query: query,
+            queryParams: query,
             cancellationToken: cancellationToken
         );
     }

@@ -36,7 +36,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
         => _appBaseclient.Request<Dictionary<string, object>, Result<SupportedDeviceManufacturerDto>>(
             MethodEnum.Post,
             "api/admin/supported-device-manufacturers",
-            request: request,
+            body: request,
             cancellationToken: cancellationToken);
 
     /// <summary>
@@ -50,7 +50,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
         => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put,
             $"api/admin/supported-device-manufacturers/{id}",
-            request: request,
+            body: request,
             cancellationToken: cancellationToken);
 
     /// <summary>
@@ -79,7 +79,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
         => _appBaseclient.Request<Dictionary<string, object>, Result<SupportedDeviceDetailDto>>(
             MethodEnum.Post,
             "api/admin/supported-devices",
-            request: request,
+            body: request,
             cancellationToken: cancellationToken);
 
     /// <summary>
@@ -89,7 +89,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
         => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put,
             $"api/admin/supported-devices/{id}",
-            request: request,
+            body: request,
             cancellationToken: cancellationToken);
 
     public Task<Result<bool>> DeleteDevice(int id, CancellationToken cancellationToken = default)

@@ -1,7 +1,6 @@
 using System.Net.Http.Headers;
 using System.Text.Json;
 using ZaltaRo.Contracts.HTTP.Base;
-using ZaltaRo.Contracts.HTTP.Contracts;
 using ZaltaRo.Contracts.Models;
 
 namespace AppClient;

@@ -19,7 +19,7 @@ public interface ILecaloMembraneFilesClient
     /// <summary>
     /// Downloads a membrane file
     /// </summary>
-    Task<(Stream, ErrorResponse)> Download(int id, CancellationToken cancellationToken = default);
+    Task<(Stream? stream, ErrorResponse? error)> Download(int id, CancellationToken cancellationToken = default);
 
     /// <summary>
     /// Prepares a membrane file for printing with automatic file type detection and optional measurement parameters

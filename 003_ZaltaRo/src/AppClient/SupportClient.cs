@@ -40,7 +40,7 @@ public class SupportClient : ISupportClient
         return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
             MethodEnum.Get,
             "api/support/tickets",
-            query: query,
+            queryParams: query,
             cancellationToken: cancellationToken
         );
     }

@@ -1,4 +1,3 @@
-using ZaltaRo.Contracts.AppClients;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;

@@ -43,7 +43,7 @@ public class UserKeysClient : IUserKeysClient
         return await _appBaseclient.Request<Dictionary<string, object>, CreateUserApiKeyResultDto>(
             MethodEnum.Post,
             "api/user/api-keys",
-            request: request,
+            body: request,
             cancellationToken: cancellationToken);
     }
 

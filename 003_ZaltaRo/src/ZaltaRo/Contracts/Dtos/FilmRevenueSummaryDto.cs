@@ -35,3 +35,11 @@ public class FilmSaleListItemDto
     /// </summary>
     public DateTime? ConfirmedAt { get; set; }
 }
+
+/// <summary>Строка разбивки выручки: имя, число продаж и сумма.</summary>
+public class CountByNameAmountDto
+{
+    public string Name { get; set; } = string.Empty;
+    public int Count { get; set; }
+    public decimal Amount { get; set; }
+}

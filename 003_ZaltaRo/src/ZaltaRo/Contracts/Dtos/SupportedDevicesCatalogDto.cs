@@ -7,3 +7,10 @@ public class SupportedDevicesCatalogDto
     /// </summary>
     public IReadOnlyList<SupportedDeviceManufacturerGroupDto> Manufacturers { get; set; } = [];
 }
+
+public class SupportedDeviceManufacturerGroupDto
+{
+    public int Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public IReadOnlyList<SupportedDevicePublicDto> Devices { get; set; } = [];
+}

@@ -22,3 +22,16 @@ public class Result
 
     => new() { Succeeded = false, Errors = errors };
 }
+
+/// <summary>
+/// A result that carries the value of a success. Failure is declared here too, because ApiClient
+/// looks it up on Result&lt;T&gt; itself.
+/// </summary>
+public class Result<T> : Result
+{
+    public T? Value { get; init; }
+
+    public static Result<T> Success(T value) => new() { Succeeded = true, Value = value };
+
+    public static new Result<T> Failure(params string[] errors) => new() { Succeeded = false, Errors = errors };
+}

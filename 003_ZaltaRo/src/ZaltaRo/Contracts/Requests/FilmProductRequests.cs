@@ -143,3 +143,10 @@ public class RecordUnpaidFilmSaleRequest
 
     public MembraneVariant? Variant { get; set; }
 }
+
+/// <summary>Company or location price of a film product.</summary>
+public class UpsertFilmProductPriceOverrideRequest
+{
+    public int ProductId { get; set; }
+    public decimal Price { get; set; }
+}

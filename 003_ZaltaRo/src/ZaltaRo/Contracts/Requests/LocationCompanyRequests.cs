@@ -54,3 +54,23 @@ public class TransferCompanyUserRequest
 
     public int? TargetLocationId { get; set; }
 }
+
+public class CreateCompanyUserRequest
+{
+    public string Email { get; set; } = string.Empty;
+    public string Password { get; set; } = string.Empty;
+    public string? FullName { get; set; }
+    public int? LocationId { get; set; }
+}
+
+public class CreateLocationRequest
+{
+    public string Name { get; set; } = string.Empty;
+    public string? Address { get; set; }
+}
+
+public class UpdateLocationRequest
+{
+    public string Name { get; set; } = string.Empty;
+    public string? Address { get; set; }
+}

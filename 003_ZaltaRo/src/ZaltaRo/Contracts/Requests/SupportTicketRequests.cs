@@ -12,3 +12,9 @@ public class UpdateSupportTicketStatusRequest
 {
     public Enums.SupportTicketStatus Status { get; set; }
 }
+
+public class CreateSupportTicketRequest
+{
+    public string Subject { get; set; } = string.Empty;
+    public string Body { get; set; } = string.Empty;
+}

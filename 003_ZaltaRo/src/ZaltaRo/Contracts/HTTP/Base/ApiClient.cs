@@ -67,7 +67,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
         public async Task<TRes?> Request<TReq, TRes>(
             MethodEnum method,
             string path,
-            TReq query,
+            TReq queryParams = default!,
             object? body = null,
             Dictionary<string, string>? headers = null,
             CancellationToken cancellationToken = default)
@@ -81,7 +81,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
             try
             {
                 // Query string
-                string queryString = query.ToQueryString();
+                string queryString = queryParams.ToQueryString();
                 string requestUri = string.IsNullOrEmpty(queryString)
                     ? $"{_baseUrl}/{path.TrimStart('/')}"
                     : $"{_baseUrl}/{path.TrimStart('/')}?{queryString}";

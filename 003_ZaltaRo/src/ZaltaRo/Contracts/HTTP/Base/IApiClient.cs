@@ -13,14 +13,14 @@ namespace ZaltaRo.Contracts.HTTP.Base
         /// <summary>
         /// TRes must be a reference type; the body and headers may be null.
         /// </summary>
-        Task<TRes> Request<TReq, TRes>(MethodEnum method, string path, TReq query,
+        Task<TRes> Request<TReq, TRes>(MethodEnum method, string path, TReq queryParams = default,
             object body = null, Dictionary<string, string> headers = null,
             CancellationToken cancellationToken = default) where TRes : class;
 
         /// <summary>
         /// Stream downloads return the error alongside the stream instead of throwing.
         /// </summary>
-        Task<(Stream, ErrorResponse)> GetStreamAsync(string url, Dictionary<string, string> headers = null,
+        Task<(Stream? Stream, ErrorResponse? Error)> GetStreamAsync(string url, Dictionary<string, string> headers = null,
             Dictionary<string, string> urlParams = null, CancellationToken cancellationToken = default);
 
         /// <summary>
