@@ -317,7 +317,7 @@ public sealed class PltSender
         return ProcessChunkTransferRx(rxAcc, options);
     }
 
-    private static ChunkTransferRxKind ProcessChunkTransferRx(List<byte> rxAcc, Options options)
+    private static ChunkTransferRxKind ProcessChunkTransferRx(List<byte> rxAcc, Options options, bool bufferFull = false)
     {
         // FE is checked both before and after the FD/FC frames are consumed. A completion that
         // sits behind flow-control frames in the buffer is still seen on the same pass.
@@ -327,7 +327,6 @@ public sealed class PltSender
             return ChunkTransferRxKind.CutComplete;
         }
 
-        bool bufferFull = false;
         // FD and FC are drained in this order, so an FC that follows an FD in the same read clears
         // the pause. An FD that arrives after an FC in the same read is also cleared, because all
         // FD frames are consumed first.
@@ -368,8 +367,8 @@ public sealed class PltSender
         int maxMs = options.BufferAvailableMaxWaitMs > 0 ? options.BufferAvailableMaxWaitMs : 120_000;
 
         // The accumulated RX is checked before any read. An FC that is already buffered resumes
-        // sending without waiting.
-        var state = ProcessChunkTransferRx(rxAcc, options);
+        // sending without waiting; until an FC comes, the pause holds.
+        var state = ProcessChunkTransferRx(rxAcc, options, bufferFull: true);
         if (state == ChunkTransferRxKind.CutComplete)
             return ChunkTransferRxKind.CutComplete;
         if (state == ChunkTransferRxKind.Continue)
@@ -392,7 +391,7 @@ public sealed class PltSender
                 options.OnIdleData?.Invoke(fresh);
             }
 
-            state = ProcessChunkTransferRx(rxAcc, options);
+            state = ProcessChunkTransferRx(rxAcc, options, bufferFull: true);
             if (state == ChunkTransferRxKind.CutComplete)
                 return ChunkTransferRxKind.CutComplete;
             if (state == ChunkTransferRxKind.Continue)

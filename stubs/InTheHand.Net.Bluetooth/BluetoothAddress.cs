@@ -1,0 +1,27 @@
+// Stand-in for InTheHand.Net.BluetoothAddress (the InTheHand.Net.Bluetooth package is not served
+// here): a 48-bit Bluetooth device address, parsed from its colon-separated hex form.
+using System.Globalization;
+
+namespace InTheHand.Net;
+
+public sealed class BluetoothAddress : IEquatable<BluetoothAddress>
+{
+    public BluetoothAddress(ulong value) => Value = value & 0xFFFF_FFFF_FFFF;
+
+    public ulong Value { get; }
+
+    /// <summary>Parses "AA:BB:CC:DD:EE:FF" (six two-digit hex groups).</summary>
+    public static BluetoothAddress Parse(string address)
+    {
+        var parts = address.Split(':');
+        if (parts.Length != 6 || parts.Any(p => p.Length != 2 || !p.All(Uri.IsHexDigit)))
+            throw new FormatException($"'{address}' is not a Bluetooth address of the form AA:BB:CC:DD:EE:FF.");
+        return new BluetoothAddress(ulong.Parse(string.Concat(parts), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
+    }
+
+    public override string ToString() => Value.ToString("X12", CultureInfo.InvariantCulture);
+
+    public bool Equals(BluetoothAddress? other) => other is not null && other.Value == Value;
+    public override bool Equals(object? obj) => Equals(obj as BluetoothAddress);
+    public override int GetHashCode() => Value.GetHashCode();
+}
