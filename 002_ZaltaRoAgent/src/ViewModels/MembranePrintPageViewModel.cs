@@ -16,7 +16,7 @@ using Microsoft.Extensions.Logging;
 namespace ZaltaRo.Agent.ViewModels;
 
 /// <summary>Состояние печати лимбуса на режущем плоттере.</summary>
-public class MembranePrintPageViewModel : ObservableObject
+public partial class MembranePrintPageViewModel : ObservableObject
 {
     private readonly IPlotterPrintService _plotterPrintService;
     private readonly IBluetoothDeviceService _bluetoothService;
@@ -51,12 +51,12 @@ public class MembranePrintPageViewModel : ObservableObject
     /// <summary>Типы резки для плоттера</summary>
     public IReadOnlyList<CutTypeOption> CutTypeOptions { get; } =
     [
-        new CutTypeOption(CutTypeId.AutoDetected, "Автоматически"),
-        new CutTypeOption(CutTypeId.Standard, "Стандарт"),
-        new CutTypeOption(CutTypeId.Individual, "Индивидуальный"),
-        new CutTypeOption(CutTypeId.Compact, "Компактный"),
-        new CutTypeOption(CutTypeId.Borderless, "Без границ"),
-        new CutTypeOption(CutTypeId.Pallet, "Паллетный"),
+        new CutTypeOption(CutTypeId.AUTO, "Автоматически"),
+        new CutTypeOption(CutTypeId.XS, "Стандарт"),
+        new CutTypeOption(CutTypeId.S, "Индивидуальный"),
+        new CutTypeOption(CutTypeId.M, "Компактный"),
+        new CutTypeOption(CutTypeId.L, "Без границ"),
+        new CutTypeOption(CutTypeId.XL, "Паллетный"),
     ];
 
     /// <summary>Материалы из API, в т.ч. «Без материала» (Id == null).</summary>
@@ -369,9 +369,9 @@ public class MembranePrintPageViewModel : ObservableObject
                 {
                     _dispatcher?.Invoke(() =>
                     {
-                        // Only NoDevice and Disconnected show the plotter as unavailable.
+                        // Only NoPlotter and PlotterUnavailable show the plotter as unavailable.
                         IsPlotterUnavailable = _applicationStatus.Status is
-                            ApplicationStatusKind.NoDevice or ApplicationStatusKind.Disconnected;
+                            ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
                         PrintCommand.NotifyCanExecuteChanged();
                     });
                 }

@@ -51,15 +51,15 @@ public partial class PrintPageViewModel : ObservableObject
 
         _cutTypeOptions = new List<CutTypeOption>
         {
-            new(CutTypeId.NONE, "Ingen"),
-            new(CutTypeId.CUT_PAPER, "Skär papper"),
-            new(CutTypeId.BEND_GUIDE, "Bøyeguide"),
-            new(CutTypeId.SINGLE_CUT, "Enkeltsnitt"),
-            new(CutTypeId.DOUBLE_CUT, "Dobbeltsnitt"),
-            new(CutTypeId.FULL_CUT, "Fullt snitt")
+            new(CutTypeId.AUTO, "Ingen"),
+            new(CutTypeId.XS, "Skär papper"),
+            new(CutTypeId.S, "Bøyeguide"),
+            new(CutTypeId.M, "Enkeltsnitt"),
+            new(CutTypeId.L, "Dobbeltsnitt"),
+            new(CutTypeId.XL, "Fullt snitt")
         };
 
-        // The first option, NONE, is the default cut type.
+        // The first option, AUTO, is the default cut type.
         SelectedCutType = CutTypeOptions[0];
     }
 
@@ -184,7 +184,7 @@ public partial class PrintPageViewModel : ObservableObject
             PrintResultBrush = Brushes.Red;
 
             // Marker som feilet i felles status
-            _printSessionState.Complete(false, ex.Message);
+            _printSessionState.Complete(false, ex.Message, null);
         }
         finally
         {
@@ -226,9 +226,9 @@ public partial class PrintPageViewModel : ObservableObject
     private void UpdateAvailabilityState()
     {
         var status = _applicationStatus.Status;
-        // Only NoPrinter and PrinterNotReady set this flag. Other non-Ready states still block
+        // Only NoPlotter and PlotterUnavailable set this flag. Other non-Ready states still block
         // printing through CanPrint without setting it.
-        IsPlotterUnavailable = status is ApplicationStatusKind.NoPrinter or ApplicationStatusKind.PrinterNotReady;
+        IsPlotterUnavailable = status is ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
         PrintCommand.NotifyCanExecuteChanged();
     }
 }

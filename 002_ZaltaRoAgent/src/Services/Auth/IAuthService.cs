@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using ZaltaRo.Contracts.Dtos;
+using ZaltaRo.Contracts.Models;
 
 namespace ZaltaRo.Agent.Services.Auth
 {
@@ -29,6 +30,6 @@ namespace ZaltaRo.Agent.Services.Auth
         /// </summary>
         bool IsAuthenticated { get; }
 
-        Task<UserInfoDto?> GetCachedUserAsync(CancellationToken cancellationToken = default);
+        Task<UserDto?> GetCachedUserAsync(CancellationToken cancellationToken = default);
     }
 }

@@ -19,7 +19,7 @@ namespace ZaltaRo.Agent.Services.Plotter
         Task<(bool success, string? error, string? deviceName)> PrintLecaloFileAsync(
             int membraneId,
             int? materialId = null,
-            CutTypeId cutTypeId = CutTypeId.Cut,
+            CutTypeId cutTypeId = CutTypeId.AUTO,
             double rotationDegrees = 0.0,
             bool mirrorX = false,
             bool mirrorY = false,
