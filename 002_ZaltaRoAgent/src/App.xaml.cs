@@ -5,9 +5,16 @@ using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using ZaltaRo.Agent.Logging;
 using ZaltaRo.Agent.Services;
+using ZaltaRo.Agent.Services.ApplicationStatus;
+using ZaltaRo.Agent.Services.Auth;
+using ZaltaRo.Agent.Services.Bluetooth;
 using ZaltaRo.Agent.Services.Catalog;
+using ZaltaRo.Agent.Services.Navigation;
+using ZaltaRo.Agent.Services.Notification;
+using ZaltaRo.Agent.Services.Plotter;
 using ZaltaRo.Agent.ViewModels;
 using ZaltaRo.Contracts.HTTP.Base;
+using ZaltaRo.Contracts.HTTP.Models;
 
 namespace ZaltaRo.Agent;
 
@@ -24,9 +31,60 @@ public partial class App : Application
         base.OnStartup(e);
         Host = BuildHost();
         await Host.StartAsync();
+        var services = Host.Services;
+        var navigation = services.GetRequiredService<INavigationService>();
 
-        MainWindow = Host.Services.GetRequiredService<MainWindow>();
-        MainWindow.Show();
+        // The server must answer first; while it cannot be reached the agent offers retry or quit.
+        var (signedInAndRegistered, reachable) = await CheckServerAsync();
+        if (!reachable)
+        {
+            var unavailable = new ServerUnavailableWindow(CheckServerAsync);
+            if (unavailable.ShowDialog() != true)
+            {
+                Shutdown();
+                return;
+            }
+            signedInAndRegistered = unavailable.HasValidBearer;
+        }
+
+        if (!signedInAndRegistered)
+        {
+            if (!await services.GetRequiredService<IAuthService>().GetCurrentBearerAsync() && !await navigation.ShowLoginAsync())
+            {
+                Shutdown();
+                return;
+            }
+            if (!(await CheckServerAsync()).ok && !navigation.ShowRegister())
+            {
+                Shutdown();
+                return;
+            }
+        }
+
+        await services.GetRequiredService<IBluetoothDeviceService>().LoadSavedDeviceAsync();
+        navigation.ShowMainWindow();
+    }
+
+    /// <summary>
+    /// Asks the server for this installation's agent: ok when it answers with it (signed in and
+    /// registered), reachable when the server answered at all.
+    /// </summary>
+    private static async Task<(bool ok, bool reachable)> CheckServerAsync()
+    {
+        var api = Host.Services.GetRequiredService<ApiClient>();
+        var appInstanceId = await Host.Services.GetRequiredService<ISecureTokenStorage>().GetOrCreateAppInstanceIdAsync();
+        int? statusCode = null;
+        void OnError(object? sender, ErrorClientEventArgs e) => statusCode ??= e.StatusCode;
+        api.OnError += OnError;
+        try
+        {
+            var me = await Host.Services.GetRequiredService<IAgentClient>().GetMe(appInstanceId);
+            return (me != null, me != null || statusCode != null);
+        }
+        finally
+        {
+            api.OnError -= OnError;
+        }
     }
 
     protected override async void OnExit(ExitEventArgs e)
@@ -66,6 +124,17 @@ public partial class App : Application
         services.AddSingleton<ILecaloMaterialsClient, LecaloMaterialsClient>();
 
         services.AddSingleton<ICatalogPreferencesService, CatalogPreferencesService>();
+        services.AddSingleton<ISecureTokenStorage, SecureTokenStorage>();
+        services.AddSingleton<IAuthService, AuthService>();
+        services.AddSingleton<INavigationService, NavigationService>();
+        services.AddSingleton<INotificationService, NotificationService>();
+        services.AddSingleton<IApplicationStatusService, ApplicationStatusService>();
+        services.AddSingleton<IPrintSessionStateService, PrintSessionStateService>();
+        services.AddSingleton<IBluetoothSettingsService, BluetoothSettingsService>();
+        services.AddSingleton<IBluetoothDeviceService, BluetoothDeviceService>();
+        services.AddSingleton<IPlotterPrintService, PlotterPrintService>();
+        services.AddSingleton<IPlotterPrintStatusStore, PlotterPrintStatusStore>();
+        services.AddSingleton<IPlotterPrintOrchestrator, PlotterPrintOrchestrator>();
 
         // Each main window (a new one after every logout) gets its own view model and pages.
         services.AddTransient<CatalogPageViewModel>();
@@ -79,6 +148,7 @@ public partial class App : Application
         services.AddTransient<MainWindow>();
         services.AddTransient<RegisterWindow>();
         services.AddTransient<PrintStatusWindow>();
+        services.AddTransient<LoginWindow>();
 
         return builder.Build();
     }
