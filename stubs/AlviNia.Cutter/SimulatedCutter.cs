@@ -45,7 +45,7 @@ public sealed class SimulatedCutter : ICutterTransport
     /// <summary>How long a full buffer takes to drain before FC.</summary>
     public int DrainMs { get; set; } = 100;
     /// <summary>A job's data counts as complete when no chunk came for this long.</summary>
-    public int CompleteAfterIdleMs { get; set; } = 250;
+    public int CompleteAfterIdleMs { get; set; } = 1000;
     /// <summary>At most this many bytes per read (0: all that is waiting).</summary>
     public int MaxReadBytes { get; set; }
     /// <summary>The device answers nothing.</summary>
@@ -196,7 +196,8 @@ public sealed class SimulatedCutter : ICutterTransport
         var now = _clock.ElapsedMilliseconds;
         if (_bufferFullAt >= 0 && now - _bufferFullAt >= DrainMs)
         {
-            (_bufferFullAt, _chunksInBuffer) = (-1, 0);
+            // The idle time that completes a job counts from when the buffer could take data again.
+            (_bufferFullAt, _chunksInBuffer, _lastChunkAt) = (-1, 0, now);
             _output.AddRange([PacketParser.BufferAvailableSignal, 0, 0, (byte)BufferChunks]);
         }
         if (_job is { Count: > 0 } && _bufferFullAt < 0 && !_completeSent && now - _lastChunkAt >= CompleteAfterIdleMs)
