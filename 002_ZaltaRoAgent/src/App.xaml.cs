@@ -4,6 +4,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 using ZaltaRo.Agent.Logging;
+using ZaltaRo.Agent.Services.AgentCommands;
+using ZaltaRo.Agent.Services.AgentCommands.Handlers;
+using ZaltaRo.Agent.Services.Hub;
 using ZaltaRo.Agent.Services;
 using ZaltaRo.Agent.Services.ApplicationStatus;
 using ZaltaRo.Agent.Services.Auth;
@@ -63,6 +66,7 @@ public partial class App : Application
 
         await services.GetRequiredService<IBluetoothDeviceService>().LoadSavedDeviceAsync();
         navigation.ShowMainWindow();
+        await services.GetRequiredService<IAgentHubConnection>().StartAsync();
     }
 
     /// <summary>
@@ -90,6 +94,7 @@ public partial class App : Application
     protected override async void OnExit(ExitEventArgs e)
     {
         IsExitRequested = true;
+        await Host.Services.GetRequiredService<IAgentHubConnection>().StopAsync();
         await Host.StopAsync();
         Host.Dispose();
         base.OnExit(e);
@@ -135,6 +140,14 @@ public partial class App : Application
         services.AddSingleton<IPlotterPrintService, PlotterPrintService>();
         services.AddSingleton<IPlotterPrintStatusStore, PlotterPrintStatusStore>();
         services.AddSingleton<IPlotterPrintOrchestrator, PlotterPrintOrchestrator>();
+
+        // Remote commands from the server's agent hub.
+        services.AddSingleton<IAgentCommandHandler, PingCommandHandler>();
+        services.AddSingleton<IAgentCommandHandler, ShowMessageCommandHandler>();
+        services.AddSingleton<IAgentCommandHandler, GetApplicationStatusCommandHandler>();
+        services.AddSingleton<IAgentCommandHandler, PrintLecaloFileCommandHandler>();
+        services.AddSingleton<IAgentCommandDispatcher, AgentCommandDispatcher>();
+        services.AddSingleton<IAgentHubConnection, AgentHubConnection>();
 
         // Each main window (a new one after every logout) gets its own view model and pages.
         services.AddTransient<CatalogPageViewModel>();

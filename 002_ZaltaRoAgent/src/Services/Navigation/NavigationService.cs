@@ -1,6 +1,7 @@
 using System.Windows;
 using Microsoft.Extensions.DependencyInjection;
 using ZaltaRo.Agent.Services.Auth;
+using ZaltaRo.Agent.Services.Hub;
 
 namespace ZaltaRo.Agent.Services.Navigation
 {
@@ -9,11 +10,13 @@ namespace ZaltaRo.Agent.Services.Navigation
     {
         private readonly IServiceProvider _services;
         private readonly IAuthService _authService;
+        private readonly IAgentHubConnection _hub;
 
-        public NavigationService(IServiceProvider services, IAuthService authService)
+        public NavigationService(IServiceProvider services, IAuthService authService, IAgentHubConnection hub)
         {
             _services = services;
             _authService = authService;
+            _hub = hub;
         }
 
         public Task<bool> ShowLoginAsync() =>
@@ -27,11 +30,19 @@ namespace ZaltaRo.Agent.Services.Navigation
             window.Activate();
         }
 
-        /// <summary>Signs out, then asks to sign in again; the agent exits when that is cancelled.</summary>
+        /// <summary>
+        /// Leaves the hub and signs out, then asks to sign in again (and joins the hub again); the
+        /// agent exits when that is cancelled.
+        /// </summary>
         public async Task<bool> LogoutAndShowLoginAsync()
         {
+            await _hub.StopAsync();
             await _authService.LogoutAsync();
-            if (await ShowLoginAsync()) return true;
+            if (await ShowLoginAsync())
+            {
+                await _hub.StartAsync();
+                return true;
+            }
             Application.Current.Shutdown();
             return false;
         }
