@@ -1,5 +1,3 @@
-using ZaltaRo.Contracts.Enums;
-
 namespace ZaltaRo.Contracts.Dtos;
 
 public class SupportedDeviceManufacturerDto
@@ -10,17 +8,9 @@ public class SupportedDeviceManufacturerDto
 }
 
 /// <summary>
-/// Device record for the admin list, with its manufacturer's name.
+/// Device record for the admin list: the full record with its manufacturer's name.
 /// </summary>
-public class SupportedDeviceDto
+public class SupportedDeviceDto : SupportedDeviceDetailDto
 {
-    public int Id { get; set; }
-    public int ManufacturerId { get; set; }
     public string ManufacturerName { get; set; } = string.Empty;
-    public string Model { get; set; } = string.Empty;
-    public string Protocol { get; set; } = string.Empty;
-    public string? ImagePath { get; set; }
-    public string? AdditionalInfo { get; set; }
-    public int SortOrder { get; set; }
-    public DeviceSupportStatus SupportStatus { get; set; }
 }
