@@ -3,6 +3,7 @@
 //     Strongly typed resource class for Strings.resx (file logging texts).
 // </auto-generated>
 //------------------------------------------------------------------------------
+#nullable enable
 using System.Globalization;
 using System.Resources;
 

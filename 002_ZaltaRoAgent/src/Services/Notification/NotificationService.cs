@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace ZaltaRo.Agent.Services.Notification
 {
-    /// <summary>Shows notifications as message boxes over the main window, on the UI thread.</summary>
+    /// <summary>Shows notifications as message boxes, over the main window when it is shown, on the UI thread.</summary>
     public sealed class NotificationService : INotificationService
     {
         public void ShowError(string message) => Show(message, NotificationType.Error);
@@ -18,8 +18,10 @@ namespace ZaltaRo.Agent.Services.Notification
                 NotificationType.Warning => MessageBoxImage.Warning,
                 _ => MessageBoxImage.Information,
             };
-            Application.Current.Dispatcher.Invoke(() =>
-                MessageBox.Show(Application.Current.MainWindow!, message, "ZaltaRo Agent", MessageBoxButton.OK, image));
+            // A hidden main window (the agent runs in the background) cannot own the box.
+            Application.Current.Dispatcher.Invoke(() => _ = Application.Current.MainWindow is { IsVisible: true } owner
+                ? MessageBox.Show(owner, message, "ZaltaRo Agent", MessageBoxButton.OK, image)
+                : MessageBox.Show(message, "ZaltaRo Agent", MessageBoxButton.OK, image));
         }
     }
 }

@@ -73,7 +73,7 @@ namespace ZaltaRo.Agent.Services.Plotter
         public Task<bool> HasSavedBluetoothDeviceAsync(CancellationToken cancellationToken = default) => _settings.HasSavedDeviceAsync(cancellationToken);
 
         public Task<string?> GetVersionAsync(CancellationToken cancellationToken = default) =>
-            WithClientAsync<string?>(c => c.ReadAsciiAsync(new ReadSoftVersion(), cancellationToken), null, cancellationToken);
+            WithClientAsync<string?>(async c => await c.ReadAsciiAsync(new ReadSoftVersion(), cancellationToken), null, cancellationToken);
 
         /// <summary>Force is the cutter's pressure register, velocity its speed register.</summary>
         public Task<(int force, int velocity)?> GetVelocityForceAsync(CancellationToken cancellationToken = default) =>
