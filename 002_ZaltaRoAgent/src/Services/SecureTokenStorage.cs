@@ -46,6 +46,7 @@ namespace ZaltaRo.Agent.Services
 
         public async Task<Guid> GetOrCreateAppInstanceIdAsync(CancellationToken cancellationToken = default)
         {
+            if ((await ReadAsync(cancellationToken)).AppInstanceId is { } existing) return existing;
             Guid id = Guid.Empty;
             await ChangeAsync(d => id = d.AppInstanceId ??= Guid.NewGuid(), cancellationToken);
             return id;
