@@ -17,7 +17,7 @@ public static partial class StubServer
             .Select(b => { b.ModelsCount = db.Models.Values.Count(m => m.LecaloBrandId == b.Id && m.IsVisible); return b; });
         IEnumerable<LecaloModelDto> Models() => db.Models.Values.Where(m => m.IsVisible)
             .Select(m => { m.MembranesCount = db.Membranes.Values.Count(x => x.LecaloModelId == m.Id && x.IsVisible); return m; });
-        IEnumerable<LecaloMembraneDto> Membranes() => db.Membranes.Values.Where(m => m.IsVisible)
+        IEnumerable<LecaloMembraneDetailDto> Membranes() => db.Membranes.Values.Where(m => m.IsVisible)
             .Select(m => { m.FilesCount = db.MembraneFiles.Values.Count(f => f.LecaloMembraneId == m.Id); return m; });
 
         app.MapGet("api/lecalo-category", (string? searchTerm, int? pageNumber, int? pageSize) =>
@@ -33,19 +33,16 @@ public static partial class StubServer
         app.MapGet("api/lecalo-model/by-brand/{brandId:int}", (int brandId, int? pageNumber, int? pageSize) =>
             Results.Ok(Page(Models().Where(m => m.LecaloBrandId == brandId), pageNumber, pageSize)));
         app.MapGet("api/lecalo-membrane/by-model/{modelId:int}", (int modelId, int? pageNumber, int? pageSize) =>
-            Results.Ok(Page(Membranes().Where(m => m.LecaloModelId == modelId), pageNumber, pageSize)));
+            Results.Ok(Page<LecaloMembraneDto>(Membranes().Where(m => m.LecaloModelId == modelId), pageNumber, pageSize)));
         app.MapGet("api/lecalo-membrane/{id:int}", (int id) =>
         {
             if (Membranes().FirstOrDefault(m => m.Id == id) is not { } m) return Missing("Membrane");
+            // The stored membrane is the detail itself; its names and files are filled in on read.
             var model = db.Models.GetValueOrDefault(m.LecaloModelId);
-            return Results.Ok(new LecaloMembraneDetailDto
-            {
-                Id = m.Id, Name = m.Name, DisplayName = m.DisplayName, Size = m.Size, X = m.X, Y = m.Y, IsVisible = m.IsVisible,
-                ImagePath = m.ImagePath, LecaloModelId = m.LecaloModelId, FilesCount = m.FilesCount, Finish = m.Finish, Cover = m.Cover,
-                Logo = m.Logo, Feature = m.Feature, Variant = m.Variant, PatternSize = m.PatternSize,
-                LecaloModelName = model?.Name ?? string.Empty, LecaloBrandName = model?.LecaloBrandName ?? string.Empty,
-                Files = db.MembraneFiles.Values.Where(f => f.LecaloMembraneId == id).ToList()
-            });
+            m.LecaloModelName = model?.Name ?? string.Empty;
+            m.LecaloBrandName = model?.LecaloBrandName ?? string.Empty;
+            m.Files = db.MembraneFiles.Values.Where(f => f.LecaloMembraneId == id).ToList();
+            return Results.Ok(m);
         });
         app.MapGet("api/lecalo-material", () => Results.Ok(db.Materials.Values.Select(ToMaterial).ToList()));
 
@@ -106,7 +103,7 @@ public static partial class StubServer
         app.MapPost("api/admin/lecalo-membranes", (CreateLecaloMembraneRequest r) =>
         {
             if (!db.Models.ContainsKey(r.LecaloModelId)) return Missing("Model");
-            var membrane = Add(db, db.Membranes, id => new LecaloMembraneDto
+            var membrane = Add(db, db.Membranes, id => new LecaloMembraneDetailDto
             {
                 Id = id, Name = r.Name, DisplayName = r.DisplayName, Size = r.Size, X = r.X, Y = r.Y, LecaloModelId = r.LecaloModelId, ImagePath = r.ImagePath,
                 Finish = r.Finish, Cover = r.Cover, Logo = r.Logo, Feature = r.Feature, Variant = r.Variant, PatternSize = r.PatternSize

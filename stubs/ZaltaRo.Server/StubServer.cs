@@ -67,7 +67,7 @@ internal class Store
     public readonly Dictionary<int, LecaloCategoryDto> Categories = new();
     public readonly Dictionary<int, LecaloBrandDto> Brands = new();
     public readonly Dictionary<int, LecaloModelDto> Models = new();
-    public readonly Dictionary<int, LecaloMembraneDto> Membranes = new();
+    public readonly Dictionary<int, LecaloMembraneDetailDto> Membranes = new();
     public readonly Dictionary<int, LecaloMaterialDetailDto> Materials = new();
     public readonly Dictionary<int, LecaloMembraneFileDto> MembraneFiles = new();
     public readonly Dictionary<string, byte[]> Files = new();
