@@ -29,6 +29,9 @@ public partial class App : Application
     /// <summary>Set when the agent really exits, so the main window closes instead of hiding.</summary>
     public static bool IsExitRequested { get; private set; }
 
+    /// <summary>The notify-area icon that shows the hidden main window again or exits the agent.</summary>
+    private System.Windows.Forms.NotifyIcon? _notifyIcon;
+
     protected override async void OnStartup(StartupEventArgs e)
     {
         base.OnStartup(e);
@@ -66,6 +69,7 @@ public partial class App : Application
 
         await services.GetRequiredService<IBluetoothDeviceService>().LoadSavedDeviceAsync();
         navigation.ShowMainWindow();
+        _notifyIcon = CreateNotifyIcon();
         await services.GetRequiredService<IAgentHubConnection>().StartAsync();
     }
 
@@ -83,6 +87,9 @@ public partial class App : Application
         try
         {
             var me = await Host.Services.GetRequiredService<IAgentClient>().GetMe(appInstanceId);
+            // A refused token (e.g. after a server restart) signs out, so the login shows instead of the registration.
+            if (statusCode == 401)
+                await Host.Services.GetRequiredService<IAuthService>().LogoutAsync();
             return (me != null, me != null || statusCode != null);
         }
         finally
@@ -91,12 +98,39 @@ public partial class App : Application
         }
     }
 
-    protected override async void OnExit(ExitEventArgs e)
+    private System.Windows.Forms.NotifyIcon CreateNotifyIcon()
+    {
+        var menu = new System.Windows.Forms.ContextMenuStrip();
+        menu.Items.Add("Открыть", null, (_, _) =>
+        {
+            MainWindow?.Show();
+            MainWindow?.Activate();
+        });
+        menu.Items.Add("Выход", null, (_, _) =>
+        {
+            IsExitRequested = true;
+            Shutdown();
+        });
+        return new System.Windows.Forms.NotifyIcon
+        {
+            Icon = System.Drawing.Icon.ExtractAssociatedIcon(Environment.ProcessPath!),
+            ContextMenuStrip = menu,
+            Visible = true,
+        };
+    }
+
+    protected override void OnExit(ExitEventArgs e)
     {
         IsExitRequested = true;
-        await Host.Services.GetRequiredService<IAgentHubConnection>().StopAsync();
-        await Host.StopAsync();
-        Host.Dispose();
+        _notifyIcon?.Dispose();
+        // WPF ends the process once OnExit returns, so the clean-up is waited for here, off the UI
+        // thread so that its awaits do not need the blocked dispatcher.
+        Task.Run(async () =>
+        {
+            await Host.Services.GetRequiredService<IAgentHubConnection>().StopAsync();
+            await Host.StopAsync();
+            Host.Dispose();
+        }).GetAwaiter().GetResult();
         base.OnExit(e);
     }
 

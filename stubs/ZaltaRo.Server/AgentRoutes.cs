@@ -35,8 +35,9 @@ public static partial class StubServer
         app.MapGet("api/agent/locations", (HttpContext context) => db.Caller(context) is not { } user ? Unauthorized()
             : Ok<IReadOnlyList<LocationDto>>(db.Locations.Values.Where(l => l.CompanyId == user.CompanyId).Select(ToLocation).ToList()));
         app.MapGet("api/agent/list", () => Results.Ok(db.Agents.Values.Select(Summary).ToList()));
-        app.MapGet("api/agent/me", (Guid appInstanceId) =>
+        app.MapGet("api/agent/me", (Guid appInstanceId, HttpContext context) =>
         {
+            if (db.Caller(context) is null) return Unauthorized();
             if (!db.Agents.TryGetValue(appInstanceId, out var agent)) return Missing("Agent");
             agent.LastSeenAt = DateTime.UtcNow;
             return Results.Ok(Summary(agent));

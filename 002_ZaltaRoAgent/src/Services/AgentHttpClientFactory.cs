@@ -40,7 +40,7 @@ public class AgentHttpClientFactory : ICustomHttpClientFactory
         return client;
     }
 
-    private async Task<string?> GetValidAccessTokenAsync(CancellationToken cancellationToken = default)
+    public async Task<string?> GetValidAccessTokenAsync(CancellationToken cancellationToken = default)
     {
         var accessToken = await _tokenStorage.GetAccessTokenAsync(cancellationToken).ConfigureAwait(false);
         if (string.IsNullOrEmpty(accessToken))

@@ -13,11 +13,16 @@ namespace ZaltaRo.Agent.Services.Auth
         private readonly IAgentClient _agentClient;
         private readonly IUsersClient _usersClient;
         private readonly ISecureTokenStorage _storage;
+        private readonly AgentHttpClientFactory _httpClientFactory;
         private UserDto? _cachedUser;
 
-        public AuthService(IAuthClient authClient, IAgentClient agentClient, IUsersClient usersClient, ISecureTokenStorage storage)
+        public AuthService(IAuthClient authClient, IAgentClient agentClient, IUsersClient usersClient, ISecureTokenStorage storage, AgentHttpClientFactory httpClientFactory)
         {
-            (_authClient, _agentClient, _usersClient, _storage) = (authClient, agentClient, usersClient, storage);
+            _authClient = authClient;
+            _agentClient = agentClient;
+            _usersClient = usersClient;
+            _storage = storage;
+            _httpClientFactory = httpClientFactory;
         }
 
         public bool IsAuthenticated { get; private set; }
@@ -49,6 +54,10 @@ namespace ZaltaRo.Agent.Services.Auth
         {
             var refreshToken = await _storage.GetRefreshTokenAsync(cancellationToken);
             if (string.IsNullOrEmpty(refreshToken)) return false;
+            // The client factory renews an expired token before every request, the one below included,
+            // which would then send the refresh token it has just spent: a renewal it makes counts.
+            await _httpClientFactory.GetValidAccessTokenAsync(cancellationToken);
+            if (await _storage.GetAccessTokenExpiryAsync(cancellationToken) > DateTime.UtcNow) return true;
             var response = await _agentClient.Refresh(new AgentRefreshRequest
             {
                 RefreshToken = refreshToken,
