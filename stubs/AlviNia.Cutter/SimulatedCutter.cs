@@ -61,7 +61,6 @@ public sealed class SimulatedCutter : ICutterTransport
     public List<string> Errors { get; } = new();
     public int BufferFullCount { get; private set; }
     public byte LastRandom => _random;
-    public bool IsJobRunning => _job != null;
 
     public bool IsConnected { get; private set; }
 
@@ -207,9 +206,17 @@ public sealed class SimulatedCutter : ICutterTransport
         }
     }
 
+    /// <summary>Queues a reply frame: SendHeader1 SendHeader2 cmd result len payload[len] checksum.</summary>
     private void Reply(byte cmd, byte[] payload, byte result = CmdConstants.ResultSuccess)
     {
-        var frame = new ReplyFrame(cmd, result, payload).ToBytes();
+        var frame = new byte[ReplyFrame.Overhead + payload.Length];
+        frame[0] = CmdConstants.SendHeader1;
+        frame[1] = CmdConstants.SendHeader2;
+        frame[2] = cmd;
+        frame[3] = result;
+        frame[4] = (byte)payload.Length;
+        payload.CopyTo(frame, 5);
+        frame[^1] = ReplyFrame.Checksum(frame.AsSpan(2, 3 + payload.Length));
         if (CorruptReplies) frame[^1] ^= 0xFF;
         _output.AddRange(frame);
     }

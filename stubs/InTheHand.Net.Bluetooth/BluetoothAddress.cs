@@ -4,11 +4,11 @@ using System.Globalization;
 
 namespace InTheHand.Net;
 
-public sealed class BluetoothAddress : IEquatable<BluetoothAddress>
+public sealed class BluetoothAddress
 {
-    public BluetoothAddress(ulong value) => Value = value & 0xFFFF_FFFF_FFFF;
+    private readonly ulong _value;
 
-    public ulong Value { get; }
+    public BluetoothAddress(ulong value) => _value = value & 0xFFFF_FFFF_FFFF;
 
     /// <summary>Parses "AA:BB:CC:DD:EE:FF" (six two-digit hex groups).</summary>
     public static BluetoothAddress Parse(string address)
@@ -19,9 +19,5 @@ public sealed class BluetoothAddress : IEquatable<BluetoothAddress>
         return new BluetoothAddress(ulong.Parse(string.Concat(parts), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
     }
 
-    public override string ToString() => Value.ToString("X12", CultureInfo.InvariantCulture);
-
-    public bool Equals(BluetoothAddress? other) => other is not null && other.Value == Value;
-    public override bool Equals(object? obj) => Equals(obj as BluetoothAddress);
-    public override int GetHashCode() => Value.GetHashCode();
+    public override string ToString() => _value.ToString("X12", CultureInfo.InvariantCulture);
 }

@@ -54,7 +54,7 @@ public static partial class StubServer
         {
             if (!db.Agents.TryGetValue(appInstanceId, out var agent)) return Missing("Agent");
             var online = Summary(agent).IsOnline;
-            return Results.Ok(new AgentPingResultDto { Success = online, RoundTripMs = online ? 0 : null, DisplayText = online ? "Online" : "Offline" });
+            return Results.Ok(new AgentPingResultDto { Success = online, DisplayText = online ? "Online" : "Offline" });
         });
         app.MapPost("api/agent/command", (SendAgentCommandRequest r) =>
         {

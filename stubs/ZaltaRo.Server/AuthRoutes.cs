@@ -14,7 +14,7 @@ public static partial class StubServer
         app.MapPost("api/auth/register", (RegisterRequest request) =>
         {
             if (PasswordRequirements.GetValidationError(request.Password) is { } error) return Bad(error);
-            if (string.IsNullOrWhiteSpace(request.Email) || db.EmailTaken(request.Email)) return Bad("Email is empty or already registered.");
+            if (db.EmailTaken(request.Email)) return Bad("Email is already registered.");
             return Ok(db.AddUser(request.Email, request.Password, request.FullName, RoleNames.User, null, phone: PhoneNumberFormat.NormalizeOrNull(request.Phone)));
         });
 

@@ -48,7 +48,6 @@ public static partial class StubServer
         IResult Upsert(int? companyId, int? locationId, UpsertFilmProductPriceOverrideRequest r)
         {
             if (!db.FilmProducts.ContainsKey(r.ProductId)) return Missing("Film product");
-            if (r.Price < 0) return Bad("Price cannot be negative.");
             db.PriceOverrides[(r.ProductId, companyId, locationId)] = r.Price;
             return Ok(true);
         }

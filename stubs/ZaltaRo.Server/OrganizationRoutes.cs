@@ -42,7 +42,6 @@ public static partial class StubServer
         IResult RemoveUser(int companyId, int userId)
         {
             if (!db.Users.TryGetValue(userId, out var user) || user.CompanyId != companyId) return Missing("User");
-            if (db.Locations.Values.Any(l => l.CompanyId == companyId && l.Managers.Contains(userId))) return Bad("The user still manages locations.");
             (user.CompanyId, user.LocationId) = (null, null);
             foreach (var location in db.Locations.Values) location.Users.Remove(userId);
             return Ok(true);
@@ -61,7 +60,6 @@ public static partial class StubServer
         app.MapGet("api/admin/companies/{id:int}", (int id) => Detail(id));
         app.MapPost("api/admin/companies", (CreateCompanyRequest r) =>
         {
-            if (string.IsNullOrWhiteSpace(r.Name)) return Bad("Name is required.");
             var c = Add(db, db.Companies, id => new CompanyRecord { Id = id, Name = r.Name });
             return Ok(new CompanyDto { Id = c.Id, Name = c.Name, IsActive = c.IsActive, CreatedAt = c.CreatedAt });
         });
@@ -112,7 +110,6 @@ public static partial class StubServer
         app.MapPost("api/org/locations", (int companyId, CreateLocationRequest r) =>
         {
             if (!db.Companies.ContainsKey(companyId)) return Missing("Company");
-            if (string.IsNullOrWhiteSpace(r.Name)) return Bad("Name is required.");
             var first = !db.Locations.Values.Any(l => l.CompanyId == companyId);
             return Ok(ToLocation(Add(db, db.Locations, id => new LocationRecord { Id = id, CompanyId = companyId, Name = r.Name, Address = r.Address, IsDefault = first })));
         });
@@ -143,7 +140,7 @@ public static partial class StubServer
         app.MapPost("api/auth/register-director", (RegisterDirectorRequest r) =>
         {
             if (PasswordRequirements.GetValidationError(r.Password) is { } error) return Bad(error);
-            if (string.IsNullOrWhiteSpace(r.CompanyName) || db.EmailTaken(r.Email)) return Bad("Company name is empty or email already registered.");
+            if (db.EmailTaken(r.Email)) return Bad("Email is already registered.");
             var company = Add(db, db.Companies, id => new CompanyRecord { Id = id, Name = r.CompanyName });
             return Ok(db.AddUser(r.Email, r.Password, r.FullName, RoleNames.Director, company.Id));
         });

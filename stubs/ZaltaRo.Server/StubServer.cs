@@ -26,7 +26,7 @@ public static partial class StubServer
         return app;
     }
 
-    internal static IResult Ok<T>(T value) => Results.Ok(Result<T>.Success(value));
+    internal static IResult Ok<T>(T value) => Results.Ok(new Result<T> { Succeeded = true, Value = value });
     internal static IResult Done(bool found, string what) => found ? Ok(true) : Missing(what);
     internal static IResult Missing(string what) => Results.NotFound(ErrorResponse.NotFound([$"{what} not found."]));
     internal static IResult Bad(string error) => Results.BadRequest(ErrorResponse.BadRequest([error]));

@@ -20,7 +20,6 @@ public static partial class StubServer
         IResult Reply(SupportTicketDetailDto? ticket, int userId, string body, bool fromSupport)
         {
             if (ticket == null) return Missing("Ticket");
-            if (string.IsNullOrWhiteSpace(body)) return Bad("Message is empty.");
             ticket.Messages = [.. ticket.Messages, new SupportTicketMessageDto { UserId = userId, IsFromSupport = fromSupport, Body = body, CreatedAt = DateTime.UtcNow }];
             ticket.Status = fromSupport ? SupportTicketStatus.Answered : SupportTicketStatus.Open;
             ticket.UpdatedAt = DateTime.UtcNow;
@@ -32,7 +31,6 @@ public static partial class StubServer
         app.MapPost("api/support/tickets", (CreateSupportTicketRequest r, HttpContext context) =>
         {
             if (db.Caller(context) is not { } user) return Unauthorized();
-            if (string.IsNullOrWhiteSpace(r.Subject) || string.IsNullOrWhiteSpace(r.Body)) return Bad("Subject and message are required.");
             var now = DateTime.UtcNow;
             var ticket = Add(db, db.Tickets, id => new SupportTicketDetailDto
             {
@@ -83,7 +81,7 @@ public static partial class StubServer
         app.MapPut("api/admin/supported-device-manufacturers/{id:int}", (int id, UpdateSupportedDeviceManufacturerRequest r) =>
             Edit(db.Manufacturers, id, "Manufacturer", m => (m.Name, m.SortOrder) = (r.Name, r.SortOrder)));
         app.MapDelete("api/admin/supported-device-manufacturers/{id:int}", (int id) =>
-            db.Devices.Values.Any(d => d.ManufacturerId == id) ? Bad("The manufacturer still has devices.") : Done(db.Manufacturers.Remove(id), "Manufacturer"));
+            Done(db.Manufacturers.Remove(id), "Manufacturer"));
         app.MapGet("api/admin/supported-devices", () => Ok<IReadOnlyList<SupportedDeviceDto>>(db.Devices.Values.OrderBy(d => d.SortOrder).Select(d => new SupportedDeviceDto
         {
             Id = d.Id, ManufacturerId = d.ManufacturerId, ManufacturerName = db.Manufacturers.GetValueOrDefault(d.ManufacturerId)?.Name ?? string.Empty,

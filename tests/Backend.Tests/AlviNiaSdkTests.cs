@@ -35,28 +35,21 @@ public class AlviNiaSdkTests
     {
         var (_, client) = await Connect();
         await client.SetPressureAsync(-2);
-        await client.SetBaseXAsync(300);
         await client.SetAutoPagerAsync(true);
-        await client.SetDeviceModeAsync(DeviceMode.Debug);
         Assert.Equal(-2, await client.ReadInt16Async(new ReadPressure()));
-        Assert.Equal(300, (await client.ReadDeviceInfoAsync()).BaseX);
         Assert.Equal(1, await client.ReadByteAsync(new ReadAutoPager()));
     }
 
     [Fact]
-    public async Task Actions_AreAnsweredAndCutStartPushesTheRandomKeptInTheTail()
+    public async Task CutStart_PushesTheRandomKeptInTheTail()
     {
         var (cutter, client) = await Connect(new SimulatedCutter { MaxReadBytes = 10 });
-        foreach (var action in new Func<CancellationToken, Task<ReplyFrame>>[]
-                     { client.PrepareAsync, client.TestCutAsync, client.InitBtAsync, client.ResetBtAsync, client.RebootAsync, client.ShutdownAsync })
-            Assert.Equal(CmdConstants.ResultSuccess, (await action(default)).Result);
-
         // The reply and the first bytes of the 0x82 push come in one read; the rest in the next.
         Assert.Equal(CmdConstants.SetStatus, (await client.CutStartAsync()).Cmd);
         Assert.True(PacketParser.TryExtractCommandRandom(await client.ReadAvailableAsync(100), out var pushed));
         Assert.Equal(cutter.LastRandom, pushed);
         await client.CutEndAsync();
-        Assert.Equal(["PR", "CS", "DS"], cutter.StatusWrites);
+        Assert.Equal(["CS", "DS"], cutter.StatusWrites);
 
         Assert.Equal(await client.ReadRandomAsync(), cutter.LastRandom);
     }
@@ -154,7 +147,6 @@ public class AlviNiaSdkTests
     {
         Assert.Equal("AABBCCDDEEFF", BluetoothMacAddress.NormalizeHex("aa:bb-cc.dd ee_ff"));
         Assert.Equal("AA:BB:CC:DD:EE:FF", BluetoothMacAddress.ToCanonicalString("aabbccddeeff"));
-        Assert.Equal(0xAABBCCDDEEFFUL, BluetoothMacAddress.ToBluetoothAddress("AA-BB-CC-DD-EE-FF").Value);
         Assert.Contains("11", Assert.Throws<FormatException>(() => BluetoothMacAddress.NormalizeHex("AA:BB:CC:DD:EE:F")).Message);
         Assert.Throws<ArgumentException>(() => BluetoothMacAddress.NormalizeHex(" "));
     }

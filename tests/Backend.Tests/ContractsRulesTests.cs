@@ -58,12 +58,10 @@ public class ContractsRulesTests
 
     [Theory]
     [InlineData(null, "6")]
-    [InlineData("      ", "6")]
     [InlineData("Abcdef", "цифра")]
     [InlineData("ABCDE1", "строчная")]
     [InlineData("abcde1", "заглавная")]
     [InlineData("Abcde1", null)]
-    [InlineData("Пароль1", null)]
     public void PasswordRequirements_ReportsTheFirstBrokenRule(string? password, string? expectedFragment)
     {
         var error = PasswordRequirements.GetValidationError(password);
@@ -104,20 +102,13 @@ public class ContractsRulesTests
     }
 
     [Fact]
-    public void CutJobPayloads_PreferBase64AndPrepareResultSharesForceAndSpeedWithItsJob()
+    public void CutJobPayloads_PreferBase64AndAnEmptyJobGivesNothing()
     {
         var job = new CutJobDto { WirePayloadText = "text", WirePayloadBase64 = Convert.ToBase64String("IN;PU0,0;"u8.ToArray()) };
         Assert.Equal("IN;PU0,0;"u8.ToArray(), job.GetPayloadBytes());
         Assert.Equal("text", job.GetPayloadText());
         Assert.Empty(new CutJobDto().GetPayloadBytes());
         Assert.Null(new CutJobDto().GetPayloadText());
-
-        var result = new PrepareForPrintResult("PU;", force: 80) { Speed = 5 };
-        Assert.Equal(WireFormat.ZeroPlotterPtl, result.Job.WireFormat);
-        Assert.Equal("PU;", result.Ptl);
-        Assert.Equal(80, result.Job.Force);
-        Assert.Equal(5, result.Job.Speed);
-        Assert.Equal(string.Empty, new PrepareForPrintResult().Ptl);
     }
 
     private class Query

@@ -10,7 +10,6 @@ public class UserApiKeyDto
     public string KeyPrefix { get; set; } = string.Empty;
     public IReadOnlyList<string> Permissions { get; set; } = Array.Empty<string>();
     public DateTime CreatedAt { get; set; }
-    public DateTime? LastUsedAt { get; set; }
 }
 
 public class CreateUserApiKeyRequest

@@ -31,7 +31,5 @@ public class Result<T> : Result
 {
     public T? Value { get; init; }
 
-    public static Result<T> Success(T value) => new() { Succeeded = true, Value = value };
-
     public static new Result<T> Failure(params string[] errors) => new() { Succeeded = false, Errors = errors };
 }
