@@ -120,7 +120,7 @@ public class AlviNiaSdkTests
     {
         var (_, client) = await Connect(new SimulatedCutter { CorruptReplies = true });
         var error = await Assert.ThrowsAsync<ProtocolException>(() => client.SendAsync(new ReadSpeed(), retries: 1));
-        Assert.Contains("checksum", error.Message);
+        Assert.Contains("контрольная сумма", error.Message);
     }
 
     [Fact]

@@ -26,32 +26,32 @@ public static class PacketParser
     /// </summary>
     public static ParseResult ParseFirstValid(ReadOnlySpan<byte> data)
     {
-        string error = "no frame header";
+        string error = "нет заголовка кадра";
         for (int start = 0; start + 1 < data.Length; start++)
         {
             if (data[start] != CmdConstants.SendHeader1 || data[start + 1] != CmdConstants.SendHeader2)
                 continue;
             if (data.Length - start < ReplyFrame.Overhead)
             {
-                error = "incomplete frame";
+                error = "неполный кадр";
                 continue;
             }
             int length = data[start + 4];
             int end = start + ReplyFrame.Overhead + length;
             if (end > data.Length)
             {
-                error = "incomplete frame";
+                error = "неполный кадр";
                 continue;
             }
             if (ReplyFrame.Checksum(data.Slice(start + 2, 3 + length)) != data[end - 1])
             {
-                error = "checksum mismatch";
+                error = "неверная контрольная сумма";
                 continue;
             }
             byte result = data[start + 3];
             if (result != CmdConstants.ResultSuccess && result != CmdConstants.ResultComplete)
             {
-                error = $"result 0x{result:X2}";
+                error = $"результат 0x{result:X2}";
                 continue;
             }
             return new ParseResult(new ReplyFrame(data[start + 2], result, data.Slice(start + 5, length).ToArray()), end, null);
@@ -132,12 +132,12 @@ public static class PacketParser
 
     private static bool TryConsume(List<byte> rx, byte[] signal)
     {
-        int index = CollectionsMarshalIndexOf(rx, signal);
+        int index = IndexOfSignal(rx, signal);
         if (index < 0) return false;
         rx.RemoveRange(index, signal.Length);
         return true;
     }
 
-    private static int CollectionsMarshalIndexOf(List<byte> rx, byte[] signal) =>
+    private static int IndexOfSignal(List<byte> rx, byte[] signal) =>
         System.Runtime.InteropServices.CollectionsMarshal.AsSpan(rx).IndexOf(signal);
 }

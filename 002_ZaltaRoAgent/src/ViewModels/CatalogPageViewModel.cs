@@ -37,8 +37,12 @@ public partial class CatalogPageViewModel : ObservableObject, ILoadablePage
         ICatalogPreferencesService preferences,
         IApiUrlProvider apiUrlProvider)
     {
-        (_categories, _brands, _models, _membranes) = (categories, brands, models, membranes);
-        (_preferences, _apiUrlProvider) = (preferences, apiUrlProvider);
+        _categories = categories;
+        _brands = brands;
+        _models = models;
+        _membranes = membranes;
+        _preferences = preferences;
+        _apiUrlProvider = apiUrlProvider;
     }
 
     public ObservableCollection<CatalogTileItem> Tiles { get; } = new();

@@ -31,7 +31,12 @@ public partial class MainWindowViewModel : ObservableObject
         ProfilePageViewModel profile,
         IApplicationStatusService applicationStatus)
     {
-        (_catalog, _membranePrint, _print, _bluetooth, _debug, _profile) = (catalog, membranePrint, print, bluetooth, debug, profile);
+        _catalog = catalog;
+        _membranePrint = membranePrint;
+        _print = print;
+        _bluetooth = bluetooth;
+        _debug = debug;
+        _profile = profile;
         ApplicationStatus = applicationStatus;
 
         _catalog.OnMembraneOpened = membrane =>

@@ -24,7 +24,7 @@ namespace ZaltaRo.Agent.Services.AgentCommands
             AgentCommandResult result;
             if (!_handlers.TryGetValue(message.CommandName, out var handler))
             {
-                result = Failed($"Unknown command '{message.CommandName}'.");
+                result = Failed($"Неизвестная команда «{message.CommandName}».");
             }
             else
             {

@@ -13,13 +13,13 @@ namespace ZaltaRo.Agent.Services.ApplicationStatus
 
         public string? DisplayText => _status switch
         {
-            ApplicationStatusKind.Ready => "Ready",
-            ApplicationStatusKind.Busy => "Printing…",
-            ApplicationStatusKind.NoPlotter => "No plotter",
-            ApplicationStatusKind.PlotterUnavailable => string.IsNullOrWhiteSpace(_message) ? "Plotter unavailable" : $"Plotter unavailable: {_message}",
-            ApplicationStatusKind.Error => string.IsNullOrWhiteSpace(_message) ? "Error" : $"Error: {_message}",
-            ApplicationStatusKind.Unauthenticated => "Not signed in",
-            _ => "Connecting…",
+            ApplicationStatusKind.Ready => "Готов",
+            ApplicationStatusKind.Busy => "Печать…",
+            ApplicationStatusKind.NoPlotter => "Плоттер не выбран",
+            ApplicationStatusKind.PlotterUnavailable => string.IsNullOrWhiteSpace(_message) ? "Плоттер недоступен" : $"Плоттер недоступен: {_message}",
+            ApplicationStatusKind.Error => string.IsNullOrWhiteSpace(_message) ? "Ошибка" : $"Ошибка: {_message}",
+            ApplicationStatusKind.Unauthenticated => "Вход не выполнен",
+            _ => "Подключение…",
         };
 
         public void SetReady() => Set(ApplicationStatusKind.Ready);

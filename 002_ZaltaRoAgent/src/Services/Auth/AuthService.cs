@@ -38,7 +38,7 @@ namespace ZaltaRo.Agent.Services.Auth
                 AppInstanceId = await _storage.GetOrCreateAppInstanceIdAsync(cancellationToken),
             });
             if (response is not { Token.Length: > 0 })
-                throw new UnauthorizedAccessException("The server refused the email or password.");
+                throw new UnauthorizedAccessException("Сервер не принял эл. почту или пароль.");
             await SaveAsync(response, cancellationToken);
             return new LoginResult(response.Token, response.RefreshToken, response.Expiry, response.UserId, response.Email, response.Roles);
         }

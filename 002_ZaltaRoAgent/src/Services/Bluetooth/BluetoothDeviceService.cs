@@ -22,7 +22,9 @@ namespace ZaltaRo.Agent.Services.Bluetooth
 
         public BluetoothDeviceService(IBluetoothSettingsService settings, IApplicationStatusService applicationStatus, ILogger<BluetoothDeviceService> logger)
         {
-            (_settings, _applicationStatus, _logger) = (settings, applicationStatus, logger);
+            _settings = settings;
+            _applicationStatus = applicationStatus;
+            _logger = logger;
         }
 
         public IReadOnlyList<BluetoothDeviceDto> Devices

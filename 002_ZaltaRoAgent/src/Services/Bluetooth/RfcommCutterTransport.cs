@@ -34,14 +34,14 @@ namespace ZaltaRo.Agent.Services.Bluetooth
 
         public async Task WriteAsync(byte[] data, CancellationToken ct = default)
         {
-            var stream = _stream ?? throw new IOException("Not connected.");
+            var stream = _stream ?? throw new IOException("Нет подключения.");
             await stream.WriteAsync(data, ct);
             await stream.FlushAsync(ct);
         }
 
         public async Task<byte[]> ReadAvailableAsync(int timeoutMs, CancellationToken ct = default)
         {
-            var stream = _stream ?? throw new IOException("Not connected.");
+            var stream = _stream ?? throw new IOException("Нет подключения.");
             var buffer = new byte[4096];
             using var timeout = CancellationTokenSource.CreateLinkedTokenSource(ct);
             timeout.CancelAfter(timeoutMs);

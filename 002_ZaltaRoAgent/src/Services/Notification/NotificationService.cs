@@ -20,8 +20,8 @@ namespace ZaltaRo.Agent.Services.Notification
             };
             // A hidden main window (the agent runs in the background) cannot own the box.
             Application.Current.Dispatcher.Invoke(() => _ = Application.Current.MainWindow is { IsVisible: true } owner
-                ? MessageBox.Show(owner, message, "ZaltaRo Agent", MessageBoxButton.OK, image)
-                : MessageBox.Show(message, "ZaltaRo Agent", MessageBoxButton.OK, image));
+                ? MessageBox.Show(owner, message, "Агент ZaltaRo", MessageBoxButton.OK, image)
+                : MessageBox.Show(message, "Агент ZaltaRo", MessageBoxButton.OK, image));
         }
     }
 }

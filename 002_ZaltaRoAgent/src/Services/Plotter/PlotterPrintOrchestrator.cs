@@ -24,23 +24,27 @@ namespace ZaltaRo.Agent.Services.Plotter
         public PlotterPrintOrchestrator(IPlotterPrintService printService, IPlotterPrintStatusStore store, IPrintSessionStateService printSession,
             IApplicationStatusService applicationStatus, ILogger<PlotterPrintOrchestrator> logger)
         {
-            (_printService, _store, _printSession, _applicationStatus, _logger) = (printService, store, printSession, applicationStatus, logger);
+            _printService = printService;
+            _store = store;
+            _printSession = printSession;
+            _applicationStatus = applicationStatus;
+            _logger = logger;
         }
 
         public async Task<PrintValidationResult> ValidateAndStartPrintAsync(PrintLecaloFileRequest request, CancellationToken cancellationToken = default)
         {
             if (request.MembraneId <= 0)
-                return PrintValidationResult.Rejected(InvalidMembrane, "No membrane was given.");
+                return PrintValidationResult.Rejected(InvalidMembrane, "Лимбус не указан.");
             if (!await _printService.HasSavedBluetoothDeviceAsync(cancellationToken))
-                return PrintValidationResult.Rejected(NoPlotter, "No plotter is paired with this agent.");
+                return PrintValidationResult.Rejected(NoPlotter, "Устройство не сопряжено.");
             lock (_gate)
             {
                 if (_store.Current.IsPrinting || _printSession.IsPrinting)
-                    return PrintValidationResult.Rejected(AlreadyPrinting, "A print is already running.");
+                    return PrintValidationResult.Rejected(AlreadyPrinting, "Печать уже идёт.");
                 _store.Start(request.MembraneId);
             }
 
-            _printSession.Start("remote", $"Membrane {request.MembraneId}");
+            _printSession.Start("remote", $"Лимбус {request.MembraneId}");
             _ = Task.Run(() => PrintAsync(request));
             return PrintValidationResult.Started;
         }

@@ -20,7 +20,9 @@ namespace ZaltaRo.Agent.Services.Plotter
 
         public PlotterPrintService(IBluetoothSettingsService settings, ILecaloMembraneFilesClient membraneFiles, ILogger<PlotterPrintService> logger)
         {
-            (_settings, _membraneFiles, _logger) = (settings, membraneFiles, logger);
+            _settings = settings;
+            _membraneFiles = membraneFiles;
+            _logger = logger;
         }
 
         public event Action<PrintPhase>? PrintPhaseChanged;
@@ -31,7 +33,7 @@ namespace ZaltaRo.Agent.Services.Plotter
             CancellationToken cancellationToken = default)
         {
             var device = await _settings.GetSavedDeviceAsync(cancellationToken);
-            if (device == null) return (false, "No plotter is saved.", null);
+            if (device == null) return (false, "Плоттер не выбран.", null);
             try
             {
                 PrintPhaseChanged?.Invoke(PrintPhase.Connecting);
@@ -42,7 +44,7 @@ namespace ZaltaRo.Agent.Services.Plotter
                 var prepared = await _membraneFiles.PrepareForPrint(membraneId, CutterIds.AlviNia, materialId, cutTypeId,
                     rotationDegrees, mirrorX, mirrorY, exchangeXY, centerOnSheet, cancellationToken: cancellationToken);
                 var payload = prepared?.Job.GetPayloadBytes() ?? [];
-                if (payload.Length == 0) throw new InvalidOperationException("The server gave no cut data for this membrane.");
+                if (payload.Length == 0) throw new InvalidOperationException("Сервер не прислал данных реза для этого лимбуса.");
 
                 PrintPhaseChanged?.Invoke(PrintPhase.Sending);
                 if (prepared!.Force is { } force) await client.SetPressureAsync(force, cancellationToken);

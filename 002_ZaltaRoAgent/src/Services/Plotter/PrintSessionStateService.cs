@@ -20,7 +20,7 @@ namespace ZaltaRo.Agent.Services.Plotter
         public void Start(string source, string? details = null) => OnUi(() =>
         {
             IsPrinting = true;
-            PrintStatusText = "Connecting…";
+            PrintStatusText = "Подключение…";
             PrintResultText = details ?? source;
             PrintResultBrush = Brushes.Gray;
             ShowWindow();
@@ -28,14 +28,14 @@ namespace ZaltaRo.Agent.Services.Plotter
 
         public void UpdatePhase(PrintPhase phase) => OnUi(() => PrintStatusText = phase switch
         {
-            PrintPhase.Connecting => "Connecting…",
-            PrintPhase.RequestingData => "Requesting data…",
-            PrintPhase.Sending => "Sending to the plotter…",
-            PrintPhase.AckReceived => "Plotter acknowledged",
-            PrintPhase.Cutting => "Cutting…",
-            PrintPhase.Completed => "Done",
-            PrintPhase.Failed => "Failed",
-            _ => "Timed out",
+            PrintPhase.Connecting => "Подключение…",
+            PrintPhase.RequestingData => "Запрос данных…",
+            PrintPhase.Sending => "Отправка…",
+            PrintPhase.AckReceived => "ACK получен",
+            PrintPhase.Cutting => "Вырезание…",
+            PrintPhase.Completed => "Готово",
+            PrintPhase.Failed => "Ошибка",
+            _ => "Таймаут",
         });
 
         public void SetProgressText(string text) => OnUi(() => PrintStatusText = text);
@@ -43,15 +43,15 @@ namespace ZaltaRo.Agent.Services.Plotter
         public void Complete(bool success, string? errorMessage, string? deviceName) => OnUi(() =>
         {
             IsPrinting = false;
-            PrintStatusText = success ? "Done" : "Failed";
-            PrintResultText = success ? deviceName ?? string.Empty : errorMessage ?? "Unknown error";
+            PrintStatusText = success ? "Готово" : "Ошибка";
+            PrintResultText = success ? deviceName ?? string.Empty : errorMessage ?? "Неизвестная ошибка";
             PrintResultBrush = success ? Brushes.Green : Brushes.Red;
         });
 
         public void CannotPrint(string message) => OnUi(() =>
         {
             IsPrinting = false;
-            PrintStatusText = "Cannot print";
+            PrintStatusText = "Печать невозможна";
             PrintResultText = message;
             PrintResultBrush = Brushes.Red;
             ShowWindow();
