@@ -70,18 +70,8 @@ public static class PacketParser
     /// <summary>A reply frame that reports the cut as complete.</summary>
     public static bool TryFindCutComplete(byte[] data, out ReplyFrame reply)
     {
-        int offset = 0;
-        while (ParseFirstValid(data.AsSpan(offset)) is { Success: true } parsed)
-        {
-            if (parsed.Frame!.Result == CmdConstants.ResultComplete)
-            {
-                reply = parsed.Frame;
-                return true;
-            }
-            offset += parsed.Consumed;
-        }
-        reply = null!;
-        return false;
+        reply = ValidFrames(data).FirstOrDefault(f => f.Result == CmdConstants.ResultComplete)!;
+        return reply != null;
     }
 
     public static bool TryFindFeCutComplete(byte[] data) => data.AsSpan().IndexOf(FeCutComplete) >= 0;
@@ -116,18 +106,20 @@ public static class PacketParser
     /// <summary>The random byte of a 0x82 reply frame (the cutter's push or its ReadRandom answer).</summary>
     public static bool TryExtractCommandRandom(byte[] data, out byte random)
     {
+        var frame = ValidFrames(data).FirstOrDefault(f => f.Cmd == CmdConstants.CommandRandom && f.Payload.Length > 0);
+        random = frame?.Payload[0] ?? 0;
+        return frame != null;
+    }
+
+    /// <summary>The well-formed success or complete frames in the data, one after another.</summary>
+    private static IEnumerable<ReplyFrame> ValidFrames(byte[] data)
+    {
         int offset = 0;
         while (ParseFirstValid(data.AsSpan(offset)) is { Success: true } parsed)
         {
-            if (parsed.Frame!.Cmd == CmdConstants.CommandRandom && parsed.Frame.Payload.Length > 0)
-            {
-                random = parsed.Frame.Payload[0];
-                return true;
-            }
+            yield return parsed.Frame!;
             offset += parsed.Consumed;
         }
-        random = 0;
-        return false;
     }
 
     private static bool TryConsume(List<byte> rx, byte[] signal)
