@@ -89,8 +89,15 @@ public sealed class CutterClient : IDisposable
                 }
                 if (PacketParser.TryConsumeFirstValid(data, out ReplyFrame reply, out int consumed))
                 {
-                    // Only the bytes after the parsed frame are kept; nothing is kept when the
-                    // frame used the whole buffer.
+                    // A late reply to an earlier attempt can come together with the retry's reply:
+                    // the replies to this command that follow are taken too, the last one counts.
+                    while (PacketParser.TryConsumeFirstValid(data[consumed..], out ReplyFrame next, out int more) && next.Cmd == reply.Cmd)
+                    {
+                        reply = next;
+                        consumed += more;
+                    }
+                    // Only the bytes after the parsed frames are kept; nothing is kept when the
+                    // frames used the whole buffer.
                     SaveRxTail(data, consumed);
                     return reply;
                 }

@@ -180,9 +180,10 @@ public sealed class PltSender
             {
                 try
                 {
-                    // Errors while sending CS are swallowed so they do not hide the original
+                    // CS goes out even when the caller cancelled, so the plotter leaves the cutting
+                    // state. Errors while sending CS are swallowed so they do not hide the original
                     // exception from the try block.
-                    await _client.SendAsync(WriteDeviceStatus.CS(), ct: ct).ConfigureAwait(false);
+                    await _client.SendAsync(WriteDeviceStatus.CS(), ct: CancellationToken.None).ConfigureAwait(false);
                 }
                 catch
                 {
@@ -269,11 +270,13 @@ public sealed class PltSender
 
             options.Progress?.Report((i + 1, total));
 
-            // After the last chunk there is neither a delay nor a poll. Also, without flow
-            // control, chunks are sent back to back with no IntervalMs pause.
-            if (i < total - 1 && options.RespectPlotterFlowControl)
+            // After the last chunk there is neither a delay nor a poll. Without flow control,
+            // chunks keep the IntervalMs pause but RX is not polled between them.
+            if (i < total - 1)
             {
                 await Task.Delay(options.IntervalMs, ct).ConfigureAwait(false);
+                if (!options.RespectPlotterFlowControl)
+                    continue;
 
                 // When ChunkRxPollMs is 0, the poll lasts max(50, IntervalMs), for example 50 ms
                 // with the default of 12.

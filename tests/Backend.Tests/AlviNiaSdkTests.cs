@@ -105,6 +105,12 @@ public class AlviNiaSdkTests
 
         await Assert.ThrowsAsync<ArgumentException>(() => new PltSender(client).SendAsync(Array.Empty<byte>()));
         Assert.Equal(2, cutter.StatusWrites.Count);
+
+        // A cancelled job still ends the cut.
+        (cutter, client) = await Connect(new SimulatedCutter { CompleteAfterIdleMs = 60_000 });
+        using var cancel = new CancellationTokenSource(300);
+        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => new PltSender(client).SendAsync(Plt, ct: cancel.Token));
+        Assert.Equal(["DS", "CS"], cutter.StatusWrites);
     }
 
     [Fact]
@@ -113,6 +119,12 @@ public class AlviNiaSdkTests
         var (_, client) = await Connect(new SimulatedCutter { Silent = true }, readTimeoutMs: 20);
         var error = await Assert.ThrowsAsync<ProtocolException>(() => client.SendAsync(new ReadSpeed(), retries: 2));
         Assert.Contains("2/2", error.Message);
+
+        // The first attempt's reply comes late, with the retry's; neither is taken by the next command.
+        client = new CutterClient(new LateFirstRead(new SimulatedCutter()));
+        await client.ConnectAsync();
+        Assert.Equal(300, await client.ReadInt16Async(new ReadSpeed()));
+        Assert.Equal(120, await client.ReadInt16Async(new ReadPressure()));
     }
 
     [Fact]
@@ -140,6 +152,16 @@ public class AlviNiaSdkTests
         Assert.True(0 < inner && inner < middle && middle < outer, output);
         Assert.Contains("PD430,420;PU430,420;", output);
         Assert.Equal(string.Empty, PhoneToolExportData.Export("IN;", 0.5f, 0.25f, 1f, new PhoneToolExportOptions()));
+
+        // One shape inside an outline is cut first, the other way round, and its close follows that way.
+        output = PhoneToolExportData.Export("IN;PU0,0;PD1000,0,1000,1000,0,1000,0,0;PU300,300;PD600,300,600,600,300,600,300,300;", 0.5f, 0.25f, 1f, new PhoneToolExportOptions());
+        Assert.Contains("PU420,420;PD420,440;PD420,420;PD420,720;PD720,720;PD720,420;PD420,420;PD420,430;PU420,430;PU120,120;", output);
+        Assert.EndsWith("PD120,1120;PD120,120;PD130,120;PU130,120;!PG;", output);
+        // The last contour stops at its vertices, steps from each, and comes to each edge's end.
+        Assert.StartsWith("IN;PU120,120;PD120,120;PD200,120;PD280,120;PD300,120;PD320,120;PU120,120;",
+            PhoneToolExportData.Export("IN;PU0,0;PD200,0;", 0.5f, 0.25f, 1f, new PhoneToolExportOptions()));
+        Assert.StartsWith("IN;PU120,120;PD120,120;PD170,120;PD170,200;PD170,280;PD170,300;PD170,320;PU120,120;",
+            PhoneToolExportData.Export("IN;PU0,0;PD50,0;PD50,200;", 0.5f, 0.25f, 1f, new PhoneToolExportOptions()));
     }
 
     [Fact]
@@ -149,6 +171,19 @@ public class AlviNiaSdkTests
         Assert.Equal("AA:BB:CC:DD:EE:FF", BluetoothMacAddress.ToCanonicalString("aabbccddeeff"));
         Assert.Contains("11", Assert.Throws<FormatException>(() => BluetoothMacAddress.NormalizeHex("AA:BB:CC:DD:EE:F")).Message);
         Assert.Throws<ArgumentException>(() => BluetoothMacAddress.NormalizeHex(" "));
+    }
+
+    /// <summary>A link whose first read comes back empty, so that reply arrives with the next one.</summary>
+    private sealed class LateFirstRead(ICutterTransport link) : ICutterTransport
+    {
+        private bool _first = true;
+        public bool IsConnected => link.IsConnected;
+        public Task ConnectAsync(CancellationToken ct = default) => link.ConnectAsync(ct);
+        public Task DisconnectAsync() => link.DisconnectAsync();
+        public Task WriteAsync(byte[] data, CancellationToken ct = default) => link.WriteAsync(data, ct);
+        public Task<byte[]> ReadAvailableAsync(int timeoutMs, CancellationToken ct = default) =>
+            _first && !(_first = false) ? Task.FromResult(Array.Empty<byte>()) : link.ReadAvailableAsync(timeoutMs, ct);
+        public void Dispose() => link.Dispose();
     }
 
     private sealed class SyncProgress(Action<(int sent, int total)> report) : IProgress<(int sent, int total)>

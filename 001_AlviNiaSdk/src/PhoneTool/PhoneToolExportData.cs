@@ -67,7 +67,7 @@ internal static class PhoneToolExportData
         {
             List<PltPoint> points = resetPaths[index].Points;
             PltPath source = paths[index];
-            // Depths are forced odd by ComputeNestDepths, so this flag is always false here.
+            // ComputeNestDepths stores nesting depth + 1, so a path inside one other path is even.
             bool isEvenDepth = (source.PathMeta & 1) == 0;
             PhoneToolRotateKnife.Apply(cutOutput, points, source, scale, options.OutputOriginShift, isEvenDepth, index);
             PhoneToolAngleClose.Apply(cutOutput, points, closeThreshold, options.OutputOriginShift, true);
@@ -132,11 +132,12 @@ internal static class PhoneToolExportData
             return;
         }
 
-        // Lead-in point 80 units from the anchor toward the second point; example: anchor (0,0),
-        // next (0,200) gives (0,80).
-        float stepX = anchorX + dx * 80f / length;
-        float stepY = anchorY + dy * 80f / length;
+        // Lead-in point at most 80 units from the anchor toward the second point; example: anchor
+        // (0,0), next (0,200) gives (0,80). The rest of the first edge is walked up to the second point.
+        float stepX = anchorX + dx * MathF.Min(80f, length) / length;
+        float stepY = anchorY + dy * MathF.Min(80f, length) / length;
         EmitSubmotion(sb, stepX, stepY, originShift);
+        WalkEdge(sb, new PltPoint(stepX, stepY), pts[1], originShift, 80f, scale);
         for (int index = 2; index < pts.Count; index++)
         {
             WalkEdge(sb, pts[index - 1], pts[index], originShift, 80f, scale);
@@ -165,15 +166,14 @@ internal static class PhoneToolExportData
             EmitSubmotion(sb, x, y, originShift);
         }
 
-        // When scale is shorter than an edge longer than step, the edge ends at distance scale
-        // from a instead of at b.
-        if (scale < length && length > step)
+        // On an edge longer than step, a point at distance scale before b comes ahead of b when
+        // it lies past the last step point.
+        if (scale < length - travelled && length > step)
         {
-            float t = scale / length;
+            float t = (length - scale) / length;
             float x = a.X + dx * t;
             float y = a.Y + dy * t;
             EmitSubmotion(sb, x, y, originShift);
-            return;
         }
 
         EmitSubmotion(sb, b.X, b.Y, originShift);
@@ -212,8 +212,8 @@ internal static class PhoneToolExportData
 
         for (int index = 0; index < paths.Count; index++)
         {
-            // OR with 1 makes every depth odd, merging pairs such as 0 and 1 into the same value.
-            paths[index].PathMeta = depths[index] | 1;
+            // Depth + 1 keeps every nesting level apart: an outline alone gets 1, a shape inside it 2.
+            paths[index].PathMeta = depths[index] + 1;
         }
     }
 

@@ -53,13 +53,15 @@ public static class PhoneToolRotateKnife
     /// <summary>
     /// Pen up to the start, a pen-down step of at most <paramref name="scale"/> along the first
     /// edge that turns the knife, back to the start, then every point. Even depths are cut the
-    /// other way round.
+    /// other way round: their points are reversed in place, so the close that follows goes on in
+    /// the same direction.
     /// </summary>
-    public static void Apply(StringBuilder sb, IReadOnlyList<PltPoint> points, PltPath source, float scale, float originShift,
+    public static void Apply(StringBuilder sb, List<PltPoint> points, PltPath source, float scale, float originShift,
         bool isEvenDepth, int index)
     {
         if (points.Count == 0) return;
-        var ordered = isEvenDepth ? points.Reverse().ToList() : points.ToList();
+        if (isEvenDepth) points.Reverse();
+        var ordered = points;
         var first = ordered[0];
         PhoneToolHpgl.AppendPu(sb, PhoneToolHpgl.ToDeviceX(first.X, originShift), PhoneToolHpgl.ToDeviceY(first.Y, originShift));
         if (ordered.Count > 1 && PhoneToolReSetPts.Distance(first, ordered[1]) is var length && length > 0)
