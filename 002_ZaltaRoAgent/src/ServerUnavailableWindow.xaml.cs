@@ -9,8 +9,8 @@ namespace ZaltaRo.Agent
         private readonly Func<Task<(bool ok, bool unauth)>> _checkAsync;
 
         /// <summary>
-        /// The check returns ok and unauth; only a result with unauth set closes the dialog,
-        /// otherwise it stays open for another retry.
+        /// The check returns ok and unauth; a result with either set (the server answered) closes
+        /// the dialog, otherwise it stays open for another retry.
         /// </summary>
         public ServerUnavailableWindow(Func<Task<(bool ok, bool unauth)>> checkAsync)
         {
@@ -37,7 +37,7 @@ namespace ZaltaRo.Agent
                 var ok = result.ok;
                 // HasValidBearer takes the ok flag, and DialogResult is true even when ok is
                 // false.
-                if (result.unauth)
+                if (ok || result.unauth)
                 {
                     HasValidBearer = ok;
                     DialogResult = true;

@@ -95,6 +95,10 @@ public class AppClientJobTests : IClassFixture<ServerFixture>
 
         var (_, missing) = await files.Download(999_999);
         Assert.Equal(404, missing!.Status);
+        // An error without a JSON body keeps its own status.
+        var unrouted = _server.Client();
+        unrouted.SetBaseUrl(_server.BaseUrl + "/nowhere");
+        Assert.Equal(404, (await new LecaloMembraneFilesClient(unrouted).Download(file.Id)).error!.Status);
     }
 
     [Fact]

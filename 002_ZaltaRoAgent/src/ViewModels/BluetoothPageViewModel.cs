@@ -29,7 +29,7 @@ public partial class BluetoothPageViewModel : ObservableObject, ILoadablePage
     [ObservableProperty] private bool _isScanning;
     [ObservableProperty] private string _deviceCountText = string.Empty;
     [ObservableProperty] private bool _canSaveDevice;
-    [ObservableProperty] private string _currentPlotterStatusText = ColorResourceKeys.DangerTextBrush;
+    [ObservableProperty] private string _currentPlotterStatusText = "No Plotter";
     [ObservableProperty] private string _currentPlotterStatusColor = ColorResourceKeys.TextMutedBrush;
     [ObservableProperty] private bool _isConnecting;
     [ObservableProperty] private string _connectingDeviceAddress = string.Empty;
@@ -72,6 +72,16 @@ public partial class BluetoothPageViewModel : ObservableObject, ILoadablePage
 
     public void Load()
     {
+        // Unload drops the scan and status handlers, so a page shown again takes them back;
+        // removing first keeps one of each.
+        _bluetoothService.DeviceFound -= OnDeviceFound;
+        _bluetoothService.DeviceFound += OnDeviceFound;
+        _bluetoothService.ScanCompleted -= OnScanCompleted;
+        _bluetoothService.ScanCompleted += OnScanCompleted;
+        if (_applicationStatusChanges is null && _dispatcher is not null)
+        {
+            Initialize(_dispatcher);
+        }
         foreach (BluetoothDeviceDto? device in _bluetoothService.Devices)
         {
             // Matching by address keeps repeated loads from duplicating devices already in the
@@ -95,7 +105,8 @@ public partial class BluetoothPageViewModel : ObservableObject, ILoadablePage
             _applicationStatusChanges.PropertyChanged -= OnApplicationStatusPropertyChanged;
         }
 
-        // The reference is dropped so the status handler cannot be removed again.
+        // The reference is dropped so the status handler cannot be removed again; Load subscribes
+        // it anew.
         _applicationStatusChanges = null;
     }
 
@@ -253,7 +264,7 @@ public partial class BluetoothPageViewModel : ObservableObject, ILoadablePage
         }
 
         IsSelectedDeviceVisible = false;
-        SelectedDeviceName = ColorResourceKeys.DangerTextBrush;
+        SelectedDeviceName = string.Empty;
         SelectedDeviceAddress = "No device selected";
         CurrentPlotterStatusText = "No Plotter";
         CurrentPlotterStatusColor = ColorResourceKeys.TextMutedBrush;

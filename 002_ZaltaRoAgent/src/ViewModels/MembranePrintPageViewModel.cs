@@ -140,6 +140,9 @@ public partial class MembranePrintPageViewModel : ObservableObject
         _dispatcher = dispatcher;
         // Each call adds another status handler, so Initialize should run once per instance.
         SubscribeApplicationStatus();
+        // The handler follows later changes; the status the page starts with is shown here.
+        IsPlotterUnavailable = _applicationStatus.Status is
+            ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
     }
 
     /// <summary>Устанавливает лимбус и загружает список материалов.</summary>
@@ -150,6 +153,8 @@ public partial class MembranePrintPageViewModel : ObservableObject
         MembraneSize = string.IsNullOrEmpty(membrane.Size) ? "—" : membrane.Size;
         MembraneDimensions = FormatDimensions(membrane.X, membrane.Y);
         FullImageUrl = ResolveImageUrl(membrane.ImagePath);
+        // CanPrint depends on Membrane, so the print command is re-queried.
+        PrintCommand.NotifyCanExecuteChanged();
         // LoadMaterialsAsync catches its own errors, so this async void method does not throw from
         // the await.
         await LoadMaterialsAsync();
@@ -179,8 +184,9 @@ public partial class MembranePrintPageViewModel : ObservableObject
                 SelectedMaterialOption = restore;
             }
         }
-        catch
+        catch (Exception ex)
         {
+            _logger.LogWarning(ex, "Не удалось загрузить список материалов.");
             // On any load failure the list drops to just "Без материала", so a selection always
             // exists.
             MaterialOptions.Clear();

@@ -480,9 +480,7 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
             AppendTimestampedLine(connected ? StringTable.GetString452() : StringTable.GetString451());
             if (!connected)
             {
-                // On early returns TraceText is assigned here and the finally block appends the
-                // trace as well.
-                TraceText = sb.ToString();
+                // On early returns the finally block appends the trace.
                 return (false, string.Empty);
             }
             traceHandler = RecordLine;
@@ -495,7 +493,6 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
             AppendTimestampedLine(StringTable.GetString454() + (sent ? StringTable.GetString428() : StringTable.GetString427()));
             if (!sent)
             {
-                TraceText = sb.ToString();
                 return (false, string.Empty);
             }
             string responseText = await receiveTask;
@@ -531,8 +528,15 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
                 // the exception of the send itself.
                 try
                 {
-                    await session.DisconnectAsync();
-                    session.Dispose();
+                    // Dispose runs even when the disconnect throws, so the session is released.
+                    try
+                    {
+                        await session.DisconnectAsync();
+                    }
+                    finally
+                    {
+                        session.Dispose();
+                    }
                     AppendTimestampedLine(StringTable.GetString458());
                 }
                 catch

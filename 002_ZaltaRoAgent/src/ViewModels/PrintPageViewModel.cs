@@ -71,6 +71,8 @@ public partial class PrintPageViewModel : ObservableObject
     {
         _dispatcher = dispatcher;
         SubscribeToApplicationStatus();
+        // The status the page starts with counts too, not only later changes.
+        UpdateAvailabilityState();
     }
 
     public IReadOnlyList<CutTypeOption> CutTypeOptions => _cutTypeOptions;

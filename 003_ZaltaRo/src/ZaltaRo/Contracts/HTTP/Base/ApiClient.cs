@@ -292,7 +292,17 @@ namespace ZaltaRo.Contracts.HTTP.Base
                 else
                 {
                     var responseText = await response.Content.ReadAsStringAsync();
-                    var errorResponse = JsonSerializer.Deserialize<ZaltaRo.Contracts.Responses.ErrorResponse>(responseText, _jsonOptions);
+                    ZaltaRo.Contracts.Responses.ErrorResponse? errorResponse;
+                    try
+                    {
+                        errorResponse = JsonSerializer.Deserialize<ZaltaRo.Contracts.Responses.ErrorResponse>(responseText, _jsonOptions);
+                    }
+                    catch (JsonException)
+                    {
+                        // An empty or non-JSON body keeps the response's own status and text.
+                        errorResponse = ZaltaRo.Contracts.Responses.ErrorResponse.FromResult((int)response.StatusCode, response.StatusCode.ToString(),
+                            responseText, [responseText]);
+                    }
                     return (null, errorResponse);
                 }
             }
