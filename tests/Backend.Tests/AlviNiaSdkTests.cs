@@ -181,8 +181,12 @@ public class AlviNiaSdkTests
         public Task ConnectAsync(CancellationToken ct = default) => link.ConnectAsync(ct);
         public Task DisconnectAsync() => link.DisconnectAsync();
         public Task WriteAsync(byte[] data, CancellationToken ct = default) => link.WriteAsync(data, ct);
-        public Task<byte[]> ReadAvailableAsync(int timeoutMs, CancellationToken ct = default) =>
-            _first && !(_first = false) ? Task.FromResult(Array.Empty<byte>()) : link.ReadAvailableAsync(timeoutMs, ct);
+        public Task<byte[]> ReadAvailableAsync(int timeoutMs, CancellationToken ct = default)
+        {
+            if (!_first) return link.ReadAvailableAsync(timeoutMs, ct);
+            _first = false;
+            return Task.FromResult(Array.Empty<byte>());
+        }
         public void Dispose() => link.Dispose();
     }
 

@@ -134,8 +134,9 @@ internal static class PhoneToolExportData
 
         // Lead-in point at most 80 units from the anchor toward the second point; example: anchor
         // (0,0), next (0,200) gives (0,80). The rest of the first edge is walked up to the second point.
-        float stepX = anchorX + dx * MathF.Min(80f, length) / length;
-        float stepY = anchorY + dy * MathF.Min(80f, length) / length;
+        float lead = MathF.Min(80f, length) / length;
+        float stepX = anchorX + dx * lead;
+        float stepY = anchorY + dy * lead;
         EmitSubmotion(sb, stepX, stepY, originShift);
         WalkEdge(sb, new PltPoint(stepX, stepY), pts[1], originShift, 80f, scale);
         for (int index = 2; index < pts.Count; index++)

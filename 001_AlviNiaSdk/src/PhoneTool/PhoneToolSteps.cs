@@ -61,16 +61,15 @@ public static class PhoneToolRotateKnife
     {
         if (points.Count == 0) return;
         if (isEvenDepth) points.Reverse();
-        var ordered = points;
-        var first = ordered[0];
+        var first = points[0];
         PhoneToolHpgl.AppendPu(sb, PhoneToolHpgl.ToDeviceX(first.X, originShift), PhoneToolHpgl.ToDeviceY(first.Y, originShift));
-        if (ordered.Count > 1 && PhoneToolReSetPts.Distance(first, ordered[1]) is var length && length > 0)
+        if (points.Count > 1 && PhoneToolReSetPts.Distance(first, points[1]) is var length && length > 0)
         {
             float t = Math.Min(scale, length) / length;
-            PhoneToolHpgl.AppendPd(sb, PhoneToolHpgl.ToDeviceX(first.X + (ordered[1].X - first.X) * t, originShift),
-                PhoneToolHpgl.ToDeviceY(first.Y + (ordered[1].Y - first.Y) * t, originShift));
+            PhoneToolHpgl.AppendPd(sb, PhoneToolHpgl.ToDeviceX(first.X + (points[1].X - first.X) * t, originShift),
+                PhoneToolHpgl.ToDeviceY(first.Y + (points[1].Y - first.Y) * t, originShift));
         }
-        foreach (var point in ordered)
+        foreach (var point in points)
             PhoneToolHpgl.AppendPd(sb, PhoneToolHpgl.ToDeviceX(point.X, originShift), PhoneToolHpgl.ToDeviceY(point.Y, originShift));
     }
 }

@@ -141,8 +141,7 @@ public partial class MembranePrintPageViewModel : ObservableObject
         // Each call adds another status handler, so Initialize should run once per instance.
         SubscribeApplicationStatus();
         // The handler follows later changes; the status the page starts with is shown here.
-        IsPlotterUnavailable = _applicationStatus.Status is
-            ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
+        UpdateAvailabilityState();
     }
 
     /// <summary>Устанавливает лимбус и загружает список материалов.</summary>
@@ -373,15 +372,17 @@ public partial class MembranePrintPageViewModel : ObservableObject
             {
                 if (e.PropertyName == nameof(IApplicationStatusService.Status))
                 {
-                    _dispatcher?.Invoke(() =>
-                    {
-                        // Only NoPlotter and PlotterUnavailable show the plotter as unavailable.
-                        IsPlotterUnavailable = _applicationStatus.Status is
-                            ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
-                        PrintCommand.NotifyCanExecuteChanged();
-                    });
+                    _dispatcher?.Invoke(UpdateAvailabilityState);
                 }
             };
         }
+    }
+
+    private void UpdateAvailabilityState()
+    {
+        // Only NoPlotter and PlotterUnavailable show the plotter as unavailable.
+        IsPlotterUnavailable = _applicationStatus.Status is
+            ApplicationStatusKind.NoPlotter or ApplicationStatusKind.PlotterUnavailable;
+        PrintCommand.NotifyCanExecuteChanged();
     }
 }

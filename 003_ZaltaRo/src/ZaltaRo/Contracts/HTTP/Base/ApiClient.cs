@@ -238,16 +238,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
 
             if (!string.IsNullOrEmpty(responseText))
             {
-                try
-                {
-                    error = JsonSerializer.Deserialize<ErrorResponse>(responseText, _jsonOptions);
-                }
-                catch (JsonException)
-                {
-                    // Если не JSON, создаем ошибку из текста
-                    error = ErrorResponse.FromResult((int)response.StatusCode, response.StatusCode.ToString(),
-                        responseText, [responseText]);
-                }
+                error = ReadErrorResponse(response, responseText);
             }
 
             OnError?.Invoke(this, new ErrorClientEventArgs(
@@ -255,6 +246,21 @@ namespace ZaltaRo.Contracts.HTTP.Base
                 null,
                 (int)response.StatusCode,
                 error));
+        }
+
+        /// <summary>The error body as an ErrorResponse; an empty or non-JSON body keeps the response's own status and text.</summary>
+        private ErrorResponse? ReadErrorResponse(HttpResponseMessage response, string responseText)
+        {
+            try
+            {
+                return JsonSerializer.Deserialize<ErrorResponse>(responseText, _jsonOptions);
+            }
+            catch (JsonException)
+            {
+                // Если не JSON, создаем ошибку из текста
+                return ErrorResponse.FromResult((int)response.StatusCode, response.StatusCode.ToString(),
+                    responseText, [responseText]);
+            }
         }
 
         // Для получения Stream (например, скачивание файла)
@@ -292,18 +298,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
                 else
                 {
                     var responseText = await response.Content.ReadAsStringAsync();
-                    ZaltaRo.Contracts.Responses.ErrorResponse? errorResponse;
-                    try
-                    {
-                        errorResponse = JsonSerializer.Deserialize<ZaltaRo.Contracts.Responses.ErrorResponse>(responseText, _jsonOptions);
-                    }
-                    catch (JsonException)
-                    {
-                        // An empty or non-JSON body keeps the response's own status and text.
-                        errorResponse = ZaltaRo.Contracts.Responses.ErrorResponse.FromResult((int)response.StatusCode, response.StatusCode.ToString(),
-                            responseText, [responseText]);
-                    }
-                    return (null, errorResponse);
+                    return (null, ReadErrorResponse(response, responseText));
                 }
             }
             catch (Exception ex)
