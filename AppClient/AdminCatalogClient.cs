@@ -1,5 +1,3 @@
-using System.Net.Http.Json;
-
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Dtos;

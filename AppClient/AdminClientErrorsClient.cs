@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Dtos;
@@ -14,13 +11,13 @@ namespace AppClient
     {
         #region Fields
 
-        private readonly ApiClient _appBaseclient;
+        private readonly ApiClient _client;
 
         #endregion
 
         #region Constructors
 
-        public AdminClientErrorsClient(ApiClient client) => _appBaseclient = client;
+        public AdminClientErrorsClient(ApiClient client) => _client = client;
 
         #endregion
 
@@ -47,13 +44,13 @@ namespace AppClient
             if (to.HasValue) queryParams["to"] = to.Value.ToString("O");
             if (userId.HasValue) queryParams["userId"] = userId.Value;
 
-            return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<ClientErrorListItemDto>>(
+            return await _client.Request<Dictionary<string, object>, PagedResult<ClientErrorListItemDto>>(
                 MethodEnum.Get,
                 "api/admin/client-errors",
                 queryParams: queryParams,
                 cancellationToken: cancellationToken);
         }
-    }
 
-    #endregion
+        #endregion
+    }
 }

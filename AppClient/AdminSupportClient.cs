@@ -11,11 +11,11 @@ namespace AppClient;
 /// </summary>
 public class AdminSupportClient : IAdminSupportClient
 {
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
     public AdminSupportClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     /// <summary>
@@ -41,7 +41,7 @@ public class AdminSupportClient : IAdminSupportClient
         if (from != null) query["from"] = from.Value.ToString("O");
         if (to != null) query["to"] = to.Value.ToString("O");
 
-        return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
             MethodEnum.Get,
             "api/admin/support/tickets",
             queryParams: query,
@@ -50,17 +50,17 @@ public class AdminSupportClient : IAdminSupportClient
     }
     
     public async Task<Result<SupportTicketDetailDto>> GetTicket(int id, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<SupportTicketDetailDto>>(
+        => await _client.Request<Dictionary<string, object>, Result<SupportTicketDetailDto>>(
             MethodEnum.Get, $"api/admin/support/tickets/{id}", cancellationToken: cancellationToken);
 
     public async Task<Result<bool>> Reply(int id, AddSupportMessageRequest request, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => await _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Post, $"api/admin/support/tickets/{id}/messages", body: request, cancellationToken: cancellationToken);
 
     /// <summary>
     /// The only PATCH in these clients; the new status goes in the body.
     /// </summary>
     public async Task<Result<bool>> UpdateStatus(int id, UpdateSupportTicketStatusRequest request, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => await _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Patch, $"api/admin/support/tickets/{id}/status", body: request, cancellationToken: cancellationToken);
 }

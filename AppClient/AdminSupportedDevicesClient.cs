@@ -11,11 +11,11 @@ namespace AppClient;
 /// </summary>
 public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
 {
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
     public AdminSupportedDevicesClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     /// <summary>
@@ -23,7 +23,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// calls here pass no body.
     /// </summary>
     public Task<Result<IReadOnlyList<SupportedDeviceManufacturerDto>>> GetManufacturers(CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<SupportedDeviceManufacturerDto>>>(
+        => _client.Request<Dictionary<string, object>, Result<IReadOnlyList<SupportedDeviceManufacturerDto>>>(
             MethodEnum.Get,
             "api/admin/supported-device-manufacturers",
             cancellationToken: cancellationToken);
@@ -33,7 +33,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// not the body that is sent.
     /// </summary>
     public Task<Result<SupportedDeviceManufacturerDto>> CreateManufacturer(CreateSupportedDeviceManufacturerRequest request, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<SupportedDeviceManufacturerDto>>(
+        => _client.Request<Dictionary<string, object>, Result<SupportedDeviceManufacturerDto>>(
             MethodEnum.Post,
             "api/admin/supported-device-manufacturers",
             body: request,
@@ -47,7 +47,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
         int id,
         UpdateSupportedDeviceManufacturerRequest request,
         CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put,
             $"api/admin/supported-device-manufacturers/{id}",
             body: request,
@@ -57,7 +57,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// Only the id in the route identifies the manufacturer; no body is sent.
     /// </summary>
     public Task<Result<bool>> DeleteManufacturer(int id, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Delete,
             $"api/admin/supported-device-manufacturers/{id}",
             cancellationToken: cancellationToken);
@@ -67,7 +67,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// types differ.
     /// </summary>
     public Task<Result<IReadOnlyList<SupportedDeviceDto>>> GetDevices(CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<SupportedDeviceDto>>>(
+        => _client.Request<Dictionary<string, object>, Result<IReadOnlyList<SupportedDeviceDto>>>(
             MethodEnum.Get,
             "api/admin/supported-devices",
             cancellationToken: cancellationToken);
@@ -76,7 +76,7 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// Creation answers with SupportedDeviceDetailDto, not the list item type used by GetDevices.
     /// </summary>
     public Task<Result<SupportedDeviceDetailDto>> CreateDevice(CreateSupportedDeviceRequest request, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<SupportedDeviceDetailDto>>(
+        => _client.Request<Dictionary<string, object>, Result<SupportedDeviceDetailDto>>(
             MethodEnum.Post,
             "api/admin/supported-devices",
             body: request,
@@ -86,14 +86,14 @@ public class AdminSupportedDevicesClient : IAdminSupportedDevicesClient
     /// Same route-plus-body pattern as UpdateManufacturer, against the device collection.
     /// </summary>
     public Task<Result<bool>> UpdateDevice(int id, UpdateSupportedDeviceRequest request, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put,
             $"api/admin/supported-devices/{id}",
             body: request,
             cancellationToken: cancellationToken);
 
     public Task<Result<bool>> DeleteDevice(int id, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Delete,
             $"api/admin/supported-devices/{id}",
             cancellationToken: cancellationToken);

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Requests;
@@ -16,13 +13,13 @@ namespace AppClient
     {
         #region Fields
 
-        private readonly ApiClient _appBaseclient;
+        private readonly ApiClient _client;
 
         #endregion
 
         #region Constructors
 
-        public AdminUsersClient(ApiClient client) => _appBaseclient = client;
+        public AdminUsersClient(ApiClient client) => _client = client;
 
         #endregion
 
@@ -41,7 +38,7 @@ namespace AppClient
                 ["pageSize"] = pageSize
             };
 
-            return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<AdminUserListItemDto>>(
+            return await _client.Request<Dictionary<string, object>, PagedResult<AdminUserListItemDto>>(
                 MethodEnum.Get,
                 "api/admin/users",
                 queryParams: queryParams,
@@ -61,7 +58,7 @@ namespace AppClient
                 ["limit"] = limit,
             };
 
-            return await _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<UserSearchResultDto>>>(
+            return await _client.Request<Dictionary<string, object>, Result<IReadOnlyList<UserSearchResultDto>>>(
                 MethodEnum.Get, "api/admin/users/search",
                 queryParams: queryParams,
                 cancellationToken: cancellationToken);
@@ -73,14 +70,14 @@ namespace AppClient
         public async Task<Result<bool>> AssignRole(
             int userId, AssignUserRoleRequest request, CancellationToken cancellationToken = default)
         {
-            return await _appBaseclient
+            return await _client
                 .Request<Dictionary<string, object>, Result<bool>>(MethodEnum.Put, $"api/admin/users/{userId}/role",
                     body: request,
                     cancellationToken: cancellationToken);
         }
 
         public Task<Result<bool>> UpdateUser(int userId, AdminUpdateUserRequest request, CancellationToken cancellationToken = default)
-            => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+            => _client.Request<Dictionary<string, object>, Result<bool>>(
                 MethodEnum.Put, $"api/admin/users/{userId}",
                 body: request, cancellationToken: cancellationToken);
 
@@ -89,15 +86,15 @@ namespace AppClient
         /// UpdateUser.
         /// </summary>
         public Task<Result<bool>> SetPassword(int userId, AdminSetUserPasswordRequest request, CancellationToken cancellationToken = default)
-            => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+            => _client.Request<Dictionary<string, object>, Result<bool>>(
                 MethodEnum.Put, $"api/admin/users/{userId}/password",
                 body: request, cancellationToken: cancellationToken);
 
         public Task<Result<bool>> DeleteUser(int userId, CancellationToken cancellationToken = default)
-            => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+            => _client.Request<Dictionary<string, object>, Result<bool>>(
                 MethodEnum.Delete, $"api/admin/users/{userId}",
                 cancellationToken: cancellationToken);
-    }
 
-    #endregion
+        #endregion
+    }
 }

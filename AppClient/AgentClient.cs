@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 using ZaltaRo.Contracts.AgentCommands.Commands.GetApplicationStatus;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
@@ -18,13 +15,13 @@ namespace AppClient
     {
         #region Fields
 
-        private ApiClient _appBaseclient;
+        private ApiClient _client;
 
         #endregion
 
         #region Constructors
 
-        public AgentClient(ApiClient client) => _appBaseclient = client;
+        public AgentClient(ApiClient client) => _client = client;
 
         #endregion
 
@@ -35,13 +32,13 @@ namespace AppClient
         /// cannot cancel these requests from this layer.
         /// </summary>
         public async Task<Result<bool>> Register(RegisterDesktopRequest request) =>
-            await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+            await _client.Request<Dictionary<string, object>, Result<bool>>(
                     MethodEnum.Post, "api/agent/register",
                     body: request);
 
         public Task<Result<IReadOnlyList<LocationDto>>> GetLocations(CancellationToken cancellationToken = default)
         {
-            return _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<LocationDto>>>(MethodEnum.Get, "api/agent/locations", cancellationToken: cancellationToken);
+            return _client.Request<Dictionary<string, object>, Result<IReadOnlyList<LocationDto>>>(MethodEnum.Get, "api/agent/locations", cancellationToken: cancellationToken);
         }
 
         /// <summary>
@@ -49,12 +46,12 @@ namespace AppClient
         /// AuthClient.Login returns.
         /// </summary>
         public async Task<LoginResponse> Refresh(AgentRefreshRequest request) =>
-                        await _appBaseclient.Request<Dictionary<string, object>, LoginResponse>(
+                        await _client.Request<Dictionary<string, object>, LoginResponse>(
                                 MethodEnum.Post, "api/agent/refresh",
                                 body: request);
 
         public async Task<IReadOnlyList<AgentSummary>> ListAgents() =>
-            await _appBaseclient.Request<Dictionary<string, object>, IReadOnlyList<AgentSummary>>(MethodEnum.Get, "api/agent/list");
+            await _client.Request<Dictionary<string, object>, IReadOnlyList<AgentSummary>>(MethodEnum.Get, "api/agent/list");
 
         /// <summary>
         /// The agent is selected by appInstanceId in the query string, not in the route. The same
@@ -67,24 +64,20 @@ namespace AppClient
                 { "appInstanceId", appInstanceId }
             };
 
-            return await _appBaseclient.Request<Dictionary<string, object>, AgentSummary>(
+            return await _client.Request<Dictionary<string, object>, AgentSummary>(
                 MethodEnum.Get, "api/agent/me",
                 queryParams: queryParams,
                 cancellationToken: cancellationToken);
         }
 
-        /// <summary>
-        /// The response type is written with its full namespace. The same short name may exist in
-        /// another namespace that is also imported.
-        /// </summary>
-        public async Task<ZaltaRo.Contracts.AgentCommands.Commands.GetApplicationStatus.GetApplicationStatusResponse> GetApplicationStatus(Guid appInstanceId, CancellationToken cancellationToken = default)
+        public async Task<GetApplicationStatusResponse> GetApplicationStatus(Guid appInstanceId, CancellationToken cancellationToken = default)
         {
             var queryParams = new Dictionary<string, object>
             {
                 { "appInstanceId", appInstanceId }
             };
 
-            return await _appBaseclient.Request<Dictionary<string, object>, ZaltaRo.Contracts.AgentCommands.Commands.GetApplicationStatus.GetApplicationStatusResponse>(MethodEnum.Get, "api/agent/status", queryParams: queryParams, cancellationToken: cancellationToken);
+            return await _client.Request<Dictionary<string, object>, GetApplicationStatusResponse>(MethodEnum.Get, "api/agent/status", queryParams: queryParams, cancellationToken: cancellationToken);
         }
 
         /// <summary>
@@ -97,14 +90,14 @@ namespace AppClient
                 { "appInstanceId", appInstanceId }
             };
 
-            return await _appBaseclient.Request<Dictionary<string, object>, AgentPingResultDto>(
+            return await _client.Request<Dictionary<string, object>, AgentPingResultDto>(
                 MethodEnum.Get, "api/agent/ping",
                 queryParams: queryParams,
                 cancellationToken: cancellationToken);
         }
 
         public async Task<Result<bool>> SendCommand(SendAgentCommandRequest request) =>
-            await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+            await _client.Request<Dictionary<string, object>, Result<bool>>(
                     MethodEnum.Post, "api/agent/command",
                     body: request);
 

@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.Enums;
 using ZaltaRo.Contracts.Models;
@@ -14,13 +13,13 @@ public class AnalyticsClient : IAnalyticsClient
 {
     #region Fields
 
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
     #endregion
 
     #region Constructors
 
-    public AnalyticsClient(ApiClient client) => _appBaseclient = client;
+    public AnalyticsClient(ApiClient client) => _client = client;
 
     #endregion
 
@@ -52,23 +51,19 @@ public class AnalyticsClient : IAnalyticsClient
 
         // The dictionary holds only non-null values at this point, so the null-forgiving operator
         // only satisfies the parameter's non-nullable type.
-        var result = await _appBaseclient.Request<Dictionary<string, object>, Result<PrintAnalyticsSummaryDto>>(
+        return await _client.Request<Dictionary<string, object>, Result<PrintAnalyticsSummaryDto>>(
             MethodEnum.Get,
             "api/analytics/summary",
             queryParams: queryParams!,
             cancellationToken: cancellationToken);
-
-        return result;
     }
-
-
 
     /// <summary>
     /// Unlike most methods here, cancellationToken has no default, so every caller must pass one.
     /// </summary>
     public async Task<Result<bool>> RecordPrintEvent(RecordPrintEventRequest request, CancellationToken cancellationToken)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(MethodEnum.Post, "api/analytics/print-events", body: request, cancellationToken: cancellationToken);
+        return await _client.Request<Dictionary<string, object>, Result<bool>>(MethodEnum.Post, "api/analytics/print-events", body: request, cancellationToken: cancellationToken);
     }
 
     #endregion

@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
@@ -14,30 +13,30 @@ namespace AppClient
     {
         #region Fields
 
-        private ApiClient _appBaseclient;
+        private ApiClient _client;
 
         #endregion
 
         #region Constructors
 
-        public AuthClient(ApiClient client) => _appBaseclient = client;
+        public AuthClient(ApiClient client) => _client = client;
 
         #endregion
 
         #region Public Methods
 
         public async Task<Result<UserDto>> Register(RegisterRequest request) =>
-            await _appBaseclient.Request<Dictionary<string, object>, Result<UserDto>>(
+            await _client.Request<Dictionary<string, object>, Result<UserDto>>(
                     MethodEnum.Post, "api/auth/register",
                     body: request);
 
         public async Task<LoginResponse> Login(LoginRequest request) =>
-                await _appBaseclient.Request<Dictionary<string, object>, LoginResponse>(
+                await _client.Request<Dictionary<string, object>, LoginResponse>(
                                 MethodEnum.Post, "api/auth/login",
                                 body: request);
 
         public async Task<LoginResponse> Refresh(RefreshTokenRequest request) =>
-                await _appBaseclient.Request<Dictionary<string, object>, LoginResponse>(
+                await _client.Request<Dictionary<string, object>, LoginResponse>(
                                 MethodEnum.Post, "api/auth/refresh",
                                 body: request);
 
@@ -46,7 +45,7 @@ namespace AppClient
         /// for tokens in ExchangeWebBridge.
         /// </summary>
         public async Task<WebBridgeCodeResponse> CreateWebBridge(CancellationToken cancellationToken = default) =>
-                await _appBaseclient.Request<Dictionary<string, object>, WebBridgeCodeResponse>(
+                await _client.Request<Dictionary<string, object>, WebBridgeCodeResponse>(
                                 MethodEnum.Post, "api/auth/web-bridge",
                                 cancellationToken: cancellationToken);
 
@@ -54,7 +53,7 @@ namespace AppClient
         {
             // The code travels in the query string of a GET request.
             var queryParams = new Dictionary<string, object?> { ["code"] = code };
-            return await _appBaseclient.Request<Dictionary<string, object>, LoginResponse>(
+            return await _client.Request<Dictionary<string, object>, LoginResponse>(
                                 MethodEnum.Get, "api/auth/web-bridge",
                                 queryParams: queryParams!,
                                 cancellationToken: cancellationToken);

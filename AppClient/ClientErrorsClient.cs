@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Requests;
@@ -14,13 +11,13 @@ namespace AppClient
     {
         #region Fields
 
-        private readonly ApiClient _appBaseclient;
+        private readonly ApiClient _client;
 
         #endregion
 
         #region Constructors
 
-        public ClientErrorsClient(ApiClient client) => _appBaseclient = client;
+        public ClientErrorsClient(ApiClient client) => _client = client;
 
         #endregion
 
@@ -32,12 +29,12 @@ namespace AppClient
         /// </summary>
         public async Task<Result<bool>> Record(RecordClientErrorRequest request, CancellationToken cancellationToken = default)
         {
-            return await _appBaseclient
+            return await _client
                 .Request<Dictionary<string, object>, Result<bool>>(MethodEnum.Post, "api/client-errors",
                     body: request,
                     cancellationToken: cancellationToken);
         }
-    }
 
-    #endregion
+        #endregion
+    }
 }

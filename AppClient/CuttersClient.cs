@@ -1,4 +1,3 @@
-using System.Net.Http.Json;
 using ZaltaRo.Contracts.Cutting;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;

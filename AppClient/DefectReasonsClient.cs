@@ -10,9 +10,9 @@ namespace AppClient;
 /// </summary>
 public class DefectReasonsClient : IDefectReasonsClient
 {
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
-    public DefectReasonsClient(ApiClient client) => _appBaseclient = client;
+    public DefectReasonsClient(ApiClient client) => _client = client;
 
     #region Operator-facing
 
@@ -22,7 +22,7 @@ public class DefectReasonsClient : IDefectReasonsClient
     /// </summary>
     public async Task<List<DefectReasonDto>> GetActiveList(CancellationToken cancellationToken = default)
     {
-        var result = await _appBaseclient.Request<Dictionary<string, object>, List<DefectReasonDto>>(MethodEnum.Get, "api/defect-reasons", cancellationToken: cancellationToken);
+        var result = await _client.Request<Dictionary<string, object>, List<DefectReasonDto>>(MethodEnum.Get, "api/defect-reasons", cancellationToken: cancellationToken);
         return result ?? new List<DefectReasonDto>();
     }
 
@@ -36,18 +36,18 @@ public class DefectReasonsClient : IDefectReasonsClient
     /// </summary>
     public Task<Result<IReadOnlyList<DefectReasonDetailDto>>> GetAdminList(
         CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<DefectReasonDetailDto>>>(
+        => _client.Request<Dictionary<string, object>, Result<IReadOnlyList<DefectReasonDetailDto>>>(
             MethodEnum.Get, "api/admin/defect-reasons", cancellationToken: cancellationToken);
 
     /// <summary>
     /// The reason is fetched by id from the route, with no request body.
     /// </summary>
     public Task<Result<DefectReasonDetailDto>> GetById(int id, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<DefectReasonDetailDto>>(
+        => _client.Request<Dictionary<string, object>, Result<DefectReasonDetailDto>>(
             MethodEnum.Get, $"api/admin/defect-reasons/{id}", cancellationToken: cancellationToken);
 
     public Task<Result<DefectReasonDetailDto>> Create(CreateDefectReasonRequest request, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<DefectReasonDetailDto>>(
+        => _client.Request<Dictionary<string, object>, Result<DefectReasonDetailDto>>(
             MethodEnum.Post, "api/admin/defect-reasons", body: request, cancellationToken: cancellationToken);
 
     /// <summary>
@@ -55,11 +55,11 @@ public class DefectReasonsClient : IDefectReasonsClient
     /// whether the server applied them.
     /// </summary>
     public Task<Result<bool>> Update(int id, UpdateDefectReasonRequest request, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put, $"api/admin/defect-reasons/{id}", body: request, cancellationToken: cancellationToken);
 
     public Task<Result<bool>> Delete(int id, CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Delete, $"api/admin/defect-reasons/{id}", cancellationToken: cancellationToken);
 
     #endregion

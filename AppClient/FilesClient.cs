@@ -1,5 +1,6 @@
 using System.Net.Http.Headers;
 using System.Text.Json;
+using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 
@@ -20,7 +21,7 @@ public class FilesClient : IFilesClient
         _httpClientFactory = httpClientFactory;
     }
 
-    public async Task<Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>> UploadImageAsync(
+    public async Task<Result<UploadedFileDto>> UploadImageAsync(
         Stream fileStream,
         string fileName,
         string contentType,
@@ -31,7 +32,7 @@ public class FilesClient : IFilesClient
         return await UploadMultipartAsync(fileStream, fileName, contentType, $"api/admin/files/upload-image?folder={Uri.EscapeDataString(folder)}", cancellationToken);
     }
 
-    public Task<Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>> UploadCutFileAsync(
+    public Task<Result<UploadedFileDto>> UploadCutFileAsync(
         Stream fileStream,
         string fileName,
         string contentType,
@@ -44,7 +45,7 @@ public class FilesClient : IFilesClient
     /// The caller keeps ownership of fileStream until this call, but disposing streamContent at the
     /// end also disposes that stream, so it cannot be reused afterwards.
     /// </summary>
-    private async Task<Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>> UploadMultipartAsync(
+    private async Task<Result<UploadedFileDto>> UploadMultipartAsync(
         Stream fileStream,
         string fileName,
         string contentType,
@@ -76,20 +77,20 @@ public class FilesClient : IFilesClient
 
             if (!response.IsSuccessStatusCode)
             {
-                return Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>.Failure($"Ошибка загрузки ({(int)response.StatusCode})");
+                return Result<UploadedFileDto>.Failure($"Ошибка загрузки ({(int)response.StatusCode})");
             }
 
             // Case-insensitive matching lets camelCase server JSON bind to the PascalCase Result
             // properties; a literal null body yields the fallback failure.
-            return JsonSerializer.Deserialize<Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>>(body, new JsonSerializerOptions
+            return JsonSerializer.Deserialize<Result<UploadedFileDto>>(body, new JsonSerializerOptions
                 {
                     PropertyNameCaseInsensitive = true
                 })
-                ?? Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>.Failure("Некорректный ответ сервера");
+                ?? Result<UploadedFileDto>.Failure("Некорректный ответ сервера");
         }
         catch (Exception ex)
         {
-            return Result<ZaltaRo.Contracts.Dtos.UploadedFileDto>.Failure(ex.Message);
+            return Result<UploadedFileDto>.Failure(ex.Message);
         }
     }
 }

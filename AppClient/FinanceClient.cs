@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;

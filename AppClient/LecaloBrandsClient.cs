@@ -2,9 +2,6 @@ using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 
-using System.Collections.Generic;
-using System.Text.Json;
-
 namespace AppClient;
 
 /// <summary>
@@ -12,11 +9,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloBrandsClient : ILecaloBrandsClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloBrandsClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<PagedResult<LecaloBrandDto>> GetBrandsByCategoryId(
@@ -32,13 +29,11 @@ public class LecaloBrandsClient : ILecaloBrandsClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloBrandDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloBrandDto>>(
             MethodEnum.Get,
             $"api/lecalo-brand/by-category/{categoryId}",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 }

@@ -2,9 +2,6 @@ using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 
-using System.Collections.Generic;
-using System.Text.Json;
-
 namespace AppClient;
 
 /// <summary>
@@ -12,11 +9,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloCategoriesClient : ILecaloCategoriesClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloCategoriesClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<PagedResult<LecaloCategoryDto>> GetCategories(
@@ -34,14 +31,12 @@ public class LecaloCategoriesClient : ILecaloCategoriesClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloCategoryDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloCategoryDto>>(
             MethodEnum.Get,
             "api/lecalo-category",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -50,13 +45,11 @@ public class LecaloCategoriesClient : ILecaloCategoriesClient
     /// </summary>
     public async Task<LecaloCategoryDto> GetCategoryById(int id, CancellationToken cancellationToken = default)
     {
-        var result = await _appBaseclient.Request<Dictionary<string, object>, LecaloCategoryDto>(
+        return await _client.Request<Dictionary<string, object>, LecaloCategoryDto>(
             MethodEnum.Get,
             $"api/lecalo-category/{id}",
             null,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 }

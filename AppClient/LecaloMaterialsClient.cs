@@ -3,8 +3,6 @@ using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Requests;
 
-using System.Collections.Generic;
-
 namespace AppClient;
 
 /// <summary>
@@ -12,11 +10,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloMaterialsClient : ILecaloMaterialsClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloMaterialsClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     /// <summary>
@@ -24,14 +22,12 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
     /// </summary>
     public async Task<List<LecaloMaterialDto>> GetList(CancellationToken cancellationToken = default)
     {
-        var result = await _appBaseclient.Request<Dictionary<string, object>, List<LecaloMaterialDto>>(
+        return await _client.Request<Dictionary<string, object>, List<LecaloMaterialDto>>(
             MethodEnum.Get,
             "api/lecalo-material",
             null,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -39,7 +35,7 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
     /// </summary>
     public Task<Result<IReadOnlyList<LecaloMaterialDto>>> GetAdminList(CancellationToken cancellationToken = default)
     {
-        return _appBaseclient.Request<Dictionary<string, object>, Result<IReadOnlyList<LecaloMaterialDto>>>(
+        return _client.Request<Dictionary<string, object>, Result<IReadOnlyList<LecaloMaterialDto>>>(
             MethodEnum.Get,
             "api/admin/lecalo-materials",
             null,
@@ -49,7 +45,7 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
 
     public Task<Result<LecaloMaterialDetailDto>> GetById(int id, CancellationToken cancellationToken = default)
     {
-        return _appBaseclient.Request<Dictionary<string, object>, Result<LecaloMaterialDetailDto>>(
+        return _client.Request<Dictionary<string, object>, Result<LecaloMaterialDetailDto>>(
             MethodEnum.Get,
             $"api/admin/lecalo-materials/{id}",
             null,
@@ -59,7 +55,7 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
 
     public Task<Result<LecaloMaterialDetailDto>> Create(CreateLecaloMaterialRequest request, CancellationToken cancellationToken = default)
     {
-        return _appBaseclient.Request<Dictionary<string, object>, Result<LecaloMaterialDetailDto>>(
+        return _client.Request<Dictionary<string, object>, Result<LecaloMaterialDetailDto>>(
             MethodEnum.Post,
             "api/admin/lecalo-materials",
             body: request,
@@ -72,7 +68,7 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
     /// </summary>
     public Task<Result<bool>> Update(int id, UpdateLecaloMaterialRequest request, CancellationToken cancellationToken = default)
     {
-        return _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        return _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Put,
             $"api/admin/lecalo-materials/{id}",
             body: request,
@@ -82,7 +78,7 @@ public class LecaloMaterialsClient : ILecaloMaterialsClient
 
     public Task<Result<bool>> Delete(int id, CancellationToken cancellationToken = default)
     {
-        return _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        return _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Delete,
             $"api/admin/lecalo-materials/{id}",
             null,

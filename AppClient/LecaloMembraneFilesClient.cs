@@ -1,10 +1,8 @@
 using ZaltaRo.Contracts.Dtos;
+using ZaltaRo.Contracts.Enums;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 using ZaltaRo.Contracts.Responses;
-
-using System.Collections.Generic;
-using System.IO;
 
 namespace AppClient;
 
@@ -13,11 +11,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloMembraneFilesClient : ILecaloMembraneFilesClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloMembraneFilesClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<PagedResult<LecaloMembraneFileDto>> GetFilesByMembraneId(
@@ -32,14 +30,12 @@ public class LecaloMembraneFilesClient : ILecaloMembraneFilesClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloMembraneFileDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloMembraneFileDto>>(
             MethodEnum.Get,
             $"api/lecalo-membrane/files/by-membrane/{membraneId}",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -47,14 +43,12 @@ public class LecaloMembraneFilesClient : ILecaloMembraneFilesClient
     /// </summary>
     public async Task<(Stream? stream, ErrorResponse? error)> Download(int id, CancellationToken cancellationToken = default)
     {
-        var result = await _appBaseclient.GetStreamAsync(
+        return await _client.GetStreamAsync(
             $"api/lecalo-membrane/files/{id}/download",
             null,
             null,
             cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -65,7 +59,7 @@ public class LecaloMembraneFilesClient : ILecaloMembraneFilesClient
         int membraneId,
         string? cutterId = null,
         int? materialId = null,
-        ZaltaRo.Contracts.Enums.CutTypeId cutTypeId = ZaltaRo.Contracts.Enums.CutTypeId.S,
+        CutTypeId cutTypeId = CutTypeId.S,
         double rotationDegrees = 0,
         bool mirrorX = false,
         bool mirrorY = false,
@@ -89,13 +83,11 @@ public class LecaloMembraneFilesClient : ILecaloMembraneFilesClient
             { nameof(debugTrace), debugTrace }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PrepareForPrintResult>(
+        return await _client.Request<Dictionary<string, object>, PrepareForPrintResult>(
             MethodEnum.Get,
             $"api/lecalo-membrane/files/by-membrane/{membraneId}/prepare-for-print",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 }

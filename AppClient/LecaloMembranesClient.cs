@@ -2,9 +2,6 @@ using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 
-using System.Collections.Generic;
-using System.Text.Json;
-
 namespace AppClient;
 
 /// <summary>
@@ -12,11 +9,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloMembranesClient : ILecaloMembranesClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloMembranesClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<PagedResult<LecaloMembraneDto>> GetMembranesByModelId(
@@ -32,14 +29,12 @@ public class LecaloMembranesClient : ILecaloMembranesClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloMembraneDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloMembraneDto>>(
             MethodEnum.Get,
             $"api/lecalo-membrane/by-model/{modelId}",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -47,13 +42,11 @@ public class LecaloMembranesClient : ILecaloMembranesClient
     /// </summary>
     public async Task<LecaloMembraneDetailDto> GetMembraneById(int id, CancellationToken cancellationToken = default)
     {
-        var result = await _appBaseclient.Request<Dictionary<string, object>, LecaloMembraneDetailDto>(
+        return await _client.Request<Dictionary<string, object>, LecaloMembraneDetailDto>(
             MethodEnum.Get,
             $"api/lecalo-membrane/{id}",
             null,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 }

@@ -2,9 +2,6 @@ using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.HTTP.Base;
 using ZaltaRo.Contracts.Models;
 
-using System.Collections.Generic;
-using System.Text.Json;
-
 namespace AppClient;
 
 /// <summary>
@@ -12,11 +9,11 @@ namespace AppClient;
 /// </summary>
 public class LecaloModelsClient : ILecaloModelsClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public LecaloModelsClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<PagedResult<LecaloModelDto>> GetModels(
@@ -38,14 +35,12 @@ public class LecaloModelsClient : ILecaloModelsClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloModelDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloModelDto>>(
             MethodEnum.Get,
             "api/lecalo-model",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 
     /// <summary>
@@ -63,13 +58,11 @@ public class LecaloModelsClient : ILecaloModelsClient
             { nameof(pageSize), pageSize }
         };
 
-        var result = await _appBaseclient.Request<Dictionary<string, object>, PagedResult<LecaloModelDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<LecaloModelDto>>(
             MethodEnum.Get,
             $"api/lecalo-model/by-brand/{brandId}",
             queryParams,
             cancellationToken: cancellationToken
         );
-
-        return result;
     }
 }

@@ -10,12 +10,12 @@ namespace AppClient;
 /// </summary>
 public class PrintClient : IPrintClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public PrintClient(ApiClient client)
     {
         // The ApiClient is stored exactly as the caller passed it.
-        this._appBaseclient = client;
+        _client = client;
     }
     
     /// <summary>
@@ -23,7 +23,7 @@ public class PrintClient : IPrintClient
     /// </summary>
     public async Task<Result<PrintJobDto>> CreatePrintJob(CreatePrintJobRequest request, CancellationToken cancellationToken)
     {
-        return (await _appBaseclient.Request<Dictionary<string, object>, Result<PrintJobDto>>(MethodEnum.Post, $"api/print/jobs",null,  request, null, cancellationToken))!;
+        return (await _client.Request<Dictionary<string, object>, Result<PrintJobDto>>(MethodEnum.Post, "api/print/jobs", null, request, null, cancellationToken))!;
     }
     
     /// <summary>
@@ -32,6 +32,6 @@ public class PrintClient : IPrintClient
     /// </summary>
     public async Task<Result<PrintJobDto>> GetPrintJobStatus(Guid jobId, CancellationToken cancellationToken)
     {
-        return (await _appBaseclient.Request<Dictionary<string, object>, Result<PrintJobDto>>(MethodEnum.Get, $"api/print/jobs/{jobId}", null, null, null, cancellationToken))!;
+        return (await _client.Request<Dictionary<string, object>, Result<PrintJobDto>>(MethodEnum.Get, $"api/print/jobs/{jobId}", null, null, null, cancellationToken))!;
     }
 }

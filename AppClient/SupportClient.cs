@@ -11,11 +11,11 @@ namespace AppClient;
 /// </summary>
 public class SupportClient : ISupportClient
 {
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
     public SupportClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
     
     /// <summary>
@@ -37,7 +37,7 @@ public class SupportClient : ISupportClient
             query["status"] = (int)status;       
         }
 
-        return await _appBaseclient.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
+        return await _client.Request<Dictionary<string, object>, PagedResult<SupportTicketListItemDto>>(
             MethodEnum.Get,
             "api/support/tickets",
             queryParams: query,
@@ -49,21 +49,21 @@ public class SupportClient : ISupportClient
     /// Returns the new ticket's id.
     /// </summary>
     public async Task<Result<int>> CreateTicket(CreateSupportTicketRequest request, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<int>>(
+        => await _client.Request<Dictionary<string, object>, Result<int>>(
             MethodEnum.Post, "api/support/tickets", body: request, cancellationToken: cancellationToken);
 
     public async Task<Result<SupportTicketDetailDto>> GetTicket(int id, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<SupportTicketDetailDto>>(
+        => await _client.Request<Dictionary<string, object>, Result<SupportTicketDetailDto>>(
             MethodEnum.Get, $"api/support/tickets/{id}", cancellationToken: cancellationToken);
 
     public async Task<Result<bool>> AddMessage(int id, AddSupportMessageRequest request, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => await _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Post, $"api/support/tickets/{id}/messages", body: request, cancellationToken: cancellationToken);
 
     /// <summary>
     /// POST with no body; an admin sets other statuses through UpdateStatus.
     /// </summary>
     public async Task<Result<bool>> CloseTicket(int id, CancellationToken cancellationToken = default)
-        => await _appBaseclient.Request<Dictionary<string, object>, Result<bool>>(
+        => await _client.Request<Dictionary<string, object>, Result<bool>>(
             MethodEnum.Post, $"api/support/tickets/{id}/close", cancellationToken: cancellationToken);
 }

@@ -9,17 +9,17 @@ namespace AppClient;
 /// </summary>
 public class SupportedDevicesClient : ISupportedDevicesClient
 {
-    private readonly ApiClient _appBaseclient;
+    private readonly ApiClient _client;
 
     public SupportedDevicesClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     /// <summary>
     /// The whole catalog comes back in one response, with no paging or filters.
     /// </summary>
     public Task<Result<SupportedDevicesCatalogDto>> GetCatalog(CancellationToken cancellationToken = default)
-        => _appBaseclient.Request<Dictionary<string, object>, Result<SupportedDevicesCatalogDto>>(
+        => _client.Request<Dictionary<string, object>, Result<SupportedDevicesCatalogDto>>(
             MethodEnum.Get, "api/supported-devices", cancellationToken: cancellationToken);
 }

@@ -8,11 +8,11 @@ namespace AppClient;
 /// </summary>
 public class UserKeysClient : IUserKeysClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public UserKeysClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ public class UserKeysClient : IUserKeysClient
     /// </summary>
     public async Task<IReadOnlyList<UserApiKeyDto>> GetList(CancellationToken cancellationToken = default)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, IReadOnlyList<UserApiKeyDto>>(
+        return await _client.Request<Dictionary<string, object>, IReadOnlyList<UserApiKeyDto>>(
             MethodEnum.Get,
             "api/user/api-keys",
             cancellationToken: cancellationToken);
@@ -28,7 +28,7 @@ public class UserKeysClient : IUserKeysClient
 
     public async Task<UserApiKeyDto> GetById(int id, CancellationToken cancellationToken = default)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, UserApiKeyDto>(
+        return await _client.Request<Dictionary<string, object>, UserApiKeyDto>(
             MethodEnum.Get,
             $"api/user/api-keys/{id}",
             cancellationToken: cancellationToken);
@@ -40,7 +40,7 @@ public class UserKeysClient : IUserKeysClient
     /// </summary>
     public async Task<CreateUserApiKeyResultDto> Create(CreateUserApiKeyRequest request, CancellationToken cancellationToken = default)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, CreateUserApiKeyResultDto>(
+        return await _client.Request<Dictionary<string, object>, CreateUserApiKeyResultDto>(
             MethodEnum.Post,
             "api/user/api-keys",
             body: request,
@@ -52,7 +52,7 @@ public class UserKeysClient : IUserKeysClient
     /// </summary>
     public async Task<object> Delete(int id, CancellationToken cancellationToken = default)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, object>(
+        return await _client.Request<Dictionary<string, object>, object>(
             MethodEnum.Delete,
             $"api/user/api-keys/{id}",
             cancellationToken: cancellationToken);

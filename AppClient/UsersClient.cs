@@ -8,16 +8,16 @@ namespace AppClient;
 /// </summary>
 public class UsersClient : IUsersClient
 {
-    private ApiClient _appBaseclient;
+    private ApiClient _client;
 
     public UsersClient(ApiClient client)
     {
-        _appBaseclient = client;
+        _client = client;
     }
 
     public async Task<UserDto> GetCurrentUser(CancellationToken cancellationToken = default)
     {
-        return await _appBaseclient.Request<Dictionary<string, object>, UserDto>(
+        return await _client.Request<Dictionary<string, object>, UserDto>(
             MethodEnum.Get,
             "api/user/me",
             cancellationToken: cancellationToken);
