@@ -11,12 +11,12 @@ namespace ZaltaRo.Contracts.AgentCommands
     public static class AgentCommands
     {
         public static readonly AgentCommand<PingRequest, PingResponse> Ping =
-            new ("Ping");
+            new (AgentCommandNames.Ping);
 
         public static readonly AgentCommand<ShowMessageRequest, ShowMessageResponse> ShowMessage =
-            new ("ShowMessage");
+            new (AgentCommandNames.ShowMessage);
 
         public static readonly AgentCommand<GetApplicationStatusRequest, GetApplicationStatusResponse> GetApplicationStatus =
-            new ("GetApplicationStatus");
+            new (AgentCommandNames.GetApplicationStatus);
     }
 }

@@ -47,7 +47,7 @@ public static class ApiRoutes
     public const string Analytics = $"{Base}/analytics";
 
     // UserApiKeys (public API)
-    public const string UserApiKey = $"{Base}/user/api-keys";
+    public const string UserApiKey = $"{User}/api-keys";
 
     // Admin (SuperAdmin-only admin endpoints)
     public const string AdminUsers = $"{Base}/admin/users";

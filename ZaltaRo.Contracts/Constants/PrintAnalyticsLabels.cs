@@ -33,7 +33,7 @@ public static class PrintAnalyticsLabels
     public static string? NormalizeMaterialName(int? materialId, string? materialName)
     {
         // The id is only checked for presence; its value is never used.
-        if (materialId is not { } id)
+        if (materialId is not { })
             return null;
 
         if (string.IsNullOrWhiteSpace(materialName))

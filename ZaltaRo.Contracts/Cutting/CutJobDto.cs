@@ -11,7 +11,7 @@ public class CutJobDto
     /// <summary>
     /// Defaults to the ZeroPlotter protocol id when not set.
     /// </summary>
-    public string CutterId { get; init; } = "zeroploter";
+    public string CutterId { get; init; } = CutterIds.ZeroPlotter;
 
     public WireFormat WireFormat { get; init; }
 

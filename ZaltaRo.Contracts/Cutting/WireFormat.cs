@@ -1,6 +1,3 @@
-using System.Text.Json.Serialization;
-using ZaltaRo.Contracts.Enums;
-
 namespace ZaltaRo.Contracts.Cutting
 {
     /// <summary>

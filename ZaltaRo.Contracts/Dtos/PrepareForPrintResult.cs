@@ -57,7 +57,7 @@ public class PrepareForPrintResult
         // job with no payload, and Ptl then reads as an empty string.
         Job = new CutJobDto
         {
-            CutterId = "zeroploter",
+            CutterId = CutterIds.ZeroPlotter,
             WireFormat = WireFormat.ZeroPlotterPtl,
             WirePayloadText = ptl,
             Force = force,

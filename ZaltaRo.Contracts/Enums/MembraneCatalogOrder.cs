@@ -7,8 +7,8 @@ namespace ZaltaRo.Contracts.Enums;
 public static class MembraneCatalogOrder
 {
     /// <summary>Упорядочивает строки каталога: вариант, размер шаблона, имя, затем id (если задан).</summary>
-    public static System.Collections.Generic.IReadOnlyList<T> Order<T>(
-        System.Collections.Generic.IEnumerable<T> items,
+    public static IReadOnlyList<T> Order<T>(
+        IEnumerable<T> items,
         Func<T, MembraneVariant?> variantSelector,
         Func<T, MembranePatternSize?> patternSizeSelector,
         Func<T, string> nameSelector,

@@ -7,6 +7,6 @@ public class PagedRequest
 {
     public int PageSize { get; set; } = 10;
     public int PageIndex { get; set; }
-    public string? SortOrder { get; set; } = null;
-    public string? SortField { get; set; } = null;
+    public string? SortOrder { get; set; }
+    public string? SortField { get; set; }
 }

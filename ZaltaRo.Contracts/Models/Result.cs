@@ -9,18 +9,12 @@ public class Result
     /// </summary>
     public string[] Errors { get; init; } = Array.Empty<string>();
 
-    public static Result Success()
-
-    => new() { Succeeded = true };
-
-
+    public static Result Success() => new() { Succeeded = true };
 
     /// <summary>
     /// With no arguments this gives a failure with an empty error list.
     /// </summary>
-    public static Result Failure(params string[] errors)
-
-    => new() { Succeeded = false, Errors = errors };
+    public static Result Failure(params string[] errors) => new() { Succeeded = false, Errors = errors };
 }
 
 /// <summary>

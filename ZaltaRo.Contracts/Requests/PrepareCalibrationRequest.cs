@@ -1,3 +1,4 @@
+using ZaltaRo.Contracts.Cutting;
 using ZaltaRo.Contracts.Enums;
 
 namespace ZaltaRo.Contracts.Requests;
@@ -6,7 +7,7 @@ namespace ZaltaRo.Contracts.Requests;
 public sealed class PrepareCalibrationRequest
 {
     /// <summary>Станок в каталоге, для которого готовится калибровка.</summary>
-    public string CutterId { get; set; } = "zeroploter";
+    public string CutterId { get; set; } = CutterIds.ZeroPlotter;
 
     /// <summary>Тип расходника/медиа, на котором нарезается тестовый лист.</summary>
     public CutTypeId CutTypeId { get; set; } = CutTypeId.S;

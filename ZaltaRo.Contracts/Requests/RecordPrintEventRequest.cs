@@ -38,7 +38,7 @@ public class RecordPrintEventRequest
     /// <summary>Название модели.</summary>
     public string? ModelName { get; set; }
 
-    /// <summary>Источник записи: <see cref="PrintEventSource.Panel"/> или <see cref="PrintEventSource.Agent"/>.</summary>
+    /// <summary>Источник записи: <see cref="PrintEventSource.Web"/> или <see cref="PrintEventSource.Agent"/>.</summary>
     public PrintEventSource Source { get; set; } = PrintEventSource.Agent;
 
     /// <summary>Причина брака.</summary>

@@ -36,7 +36,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
             _httpClientFactory = httpClientFactory;
 
             // Политика повторных попыток (Polly)
-            _retryPolicy = Polly.Policy
+            _retryPolicy = Policy
                 .Handle<HttpRequestException>()
                 .OrResult<HttpResponseMessage>(r =>
                     r.StatusCode == HttpStatusCode.BadGateway ||
@@ -158,7 +158,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
                 await HandleErrorResponse(response, responseText);
                 // This is reached only when no Result failure could be built, that is when TRes is
                 // not Result<T>. In that case it returns null.
-                return CreateResultFailure<TRes>($"HTTP {(int)response.StatusCode}: {response.StatusCode}") ?? null;
+                return CreateResultFailure<TRes>($"HTTP {(int)response.StatusCode}: {response.StatusCode}");
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
                 // rethrown.
                 OnError?.Invoke(this, new ErrorClientEventArgs(
                     $"Request failed: {ex.Message}", ex));
-                return CreateResultFailure<TRes>(ex.Message) ?? null;
+                return CreateResultFailure<TRes>(ex.Message);
             }
         }
 
@@ -264,7 +264,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
         }
 
         // Для получения Stream (например, скачивание файла)
-        public async Task<(Stream? Stream, ZaltaRo.Contracts.Responses.ErrorResponse? Error)> GetStreamAsync(
+        public async Task<(Stream? Stream, ErrorResponse? Error)> GetStreamAsync(
             string url,
             Dictionary<string, string>? headers = null,
             Dictionary<string, string>? urlParams = null,
@@ -303,7 +303,7 @@ namespace ZaltaRo.Contracts.HTTP.Base
             }
             catch (Exception ex)
             {
-                var errorResponse = ZaltaRo.Contracts.Responses.ErrorResponse.FromResult(500, "Internal Error", ex.Message, new[] { ex.Message });
+                var errorResponse = ErrorResponse.FromResult(500, "Internal Error", ex.Message, new[] { ex.Message });
                 return (null, errorResponse);
             }
             finally

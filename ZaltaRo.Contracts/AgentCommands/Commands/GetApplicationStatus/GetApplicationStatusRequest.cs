@@ -5,8 +5,5 @@ namespace ZaltaRo.Contracts.AgentCommands.Commands.GetApplicationStatus
     /// </summary>
     public class GetApplicationStatusRequest
     {
-        public GetApplicationStatusRequest()
-        {
-        }
     }
 }
