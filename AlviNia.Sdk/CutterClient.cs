@@ -1,3 +1,4 @@
+using System.Text;
 using AlviNia.Sdk.Commands;
 using AlviNia.Sdk.Protocol;
 using AlviNia.Sdk.Transport;
@@ -44,7 +45,7 @@ public sealed class CutterClient : IDisposable
     {
         // This plain-text request is written without framing, and its reply is read and thrown
         // away.
-        byte[] warm = System.Text.Encoding.ASCII.GetBytes("^CS");
+        byte[] warm = Encoding.ASCII.GetBytes("^CS");
         await _ioLock.WaitAsync(ct).ConfigureAwait(false);
         try
         {
@@ -198,7 +199,7 @@ public sealed class CutterClient : IDisposable
     {
         var r = await SendAsync(cmd, ct: ct).ConfigureAwait(false);
         // Surrounding whitespace and control characters are trimmed from the version text.
-        return System.Text.Encoding.ASCII.GetString(r.Payload).Trim();
+        return Encoding.ASCII.GetString(r.Payload).Trim();
     }
 
     /// <summary>Полный снимок устройства — читает все регистры.</summary>

@@ -42,10 +42,10 @@ public sealed class PltSender
         public int IdleWaitAfterStartMs { get; set; } = 2000;
 
         /// <summary>Размер части payload (байт).</summary>
-        public int ChunkSize { get; set; } = 17;
+        public int ChunkSize { get; set; } = PltSender.ChunkSize;
 
         /// <summary>Пауза между чанками (мс).</summary>
-        public int IntervalMs { get; set; } = 12;
+        public int IntervalMs { get; set; } = PltSender.IntervalMs;
 
         /// <summary>Интервал опроса RX при ожидании конца реза (мс).</summary>
         public int CompletionPollMs { get; set; } = 500;
@@ -193,8 +193,8 @@ public sealed class PltSender
     }
 
     /// <summary>Удобный вход, если строка = символы, готовые к отправке (ASCII).</summary>
-    public Task SendAsync(string encodedPltHex, Options? options = null, CancellationToken ct = default) =>
-        SendAsync(Encoding.ASCII.GetBytes(encodedPltHex), options, ct);
+    public Task SendAsync(string encodedPlt, Options? options = null, CancellationToken ct = default) =>
+        SendAsync(Encoding.ASCII.GetBytes(encodedPlt), options, ct);
 
     /// <summary>
     /// Каждой части (≤ chunkSize байт) предкладывается 3-байтный заголовок
@@ -473,10 +473,10 @@ public sealed class PltSender
         // With scrambling skipped, a late 0x82 push shows that the plotter sent its key after the
         // listening window closed. This is only reported and does not complete the cut.
         if (options.SkipRandomObfuscation &&
-            PacketParser.TryExtractCommandRandom(data, out var byte82))
+            PacketParser.TryExtractCommandRandom(data, out var lateRandom))
         {
             options.OnRandomSource?.Invoke(
-                $"⚠ push 0x82 (0x{byte82:X2}) после чанков — увеличь IdleWaitAfterStartMs");
+                $"⚠ push 0x82 (0x{lateRandom:X2}) после чанков — увеличь IdleWaitAfterStartMs");
         }
 
         return false;

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace AlviNia.Sdk.PhoneTool;
@@ -33,13 +31,13 @@ internal static class PhoneToolExportData
 
         foreach (PltPath path in paths)
         {
-            path.PathMeta = 1;
+            path.NestLevel = 1;
         }
 
         ComputeNestDepths(paths, options.NestEpsilon);
         // Descending depth puts the most deeply nested outlines first, so inner shapes are cut
         // before the ones that enclose them.
-        paths.Sort((a, b) => b.PathMeta.CompareTo(a.PathMeta));
+        paths.Sort((a, b) => b.NestLevel.CompareTo(a.NestLevel));
 
         // Example: angleLen 0.5 gives scale 20; when the option is off, scale stays 1.
         float scale = options.ScaleByAngleLen40 ? angleLen * 40f : 1f;
@@ -48,11 +46,11 @@ internal static class PhoneToolExportData
 
         var resetPaths = new List<PltPath>(paths.Count);
         // Each reset receives the previous source path, so results depend on the sorted order.
-        PltPath previous = null;
+        PltPath? previous = null;
         foreach (PltPath path in paths)
         {
             List<PltPoint> resetPoints = PhoneToolReSetPts.Apply(state, path.Points, scale, closeLen, path.UseStandardReSet, previous);
-            resetPaths.Add(new PltPath { PathMeta = path.PathMeta });
+            resetPaths.Add(new PltPath { NestLevel = path.NestLevel });
             foreach (PltPoint point in resetPoints)
             {
                 resetPaths[resetPaths.Count - 1].Points.Add(point);
@@ -68,7 +66,7 @@ internal static class PhoneToolExportData
             List<PltPoint> points = resetPaths[index].Points;
             PltPath source = paths[index];
             // ComputeNestDepths stores nesting depth + 1, so a path inside one other path is even.
-            bool isEvenDepth = (source.PathMeta & 1) == 0;
+            bool isEvenDepth = (source.NestLevel & 1) == 0;
             PhoneToolRotateKnife.Apply(cutOutput, points, source, scale, options.OutputOriginShift, isEvenDepth, index);
             PhoneToolAngleClose.Apply(cutOutput, points, closeThreshold, options.OutputOriginShift, true);
         }
@@ -214,7 +212,7 @@ internal static class PhoneToolExportData
         for (int index = 0; index < paths.Count; index++)
         {
             // Depth + 1 keeps every nesting level apart: an outline alone gets 1, a shape inside it 2.
-            paths[index].PathMeta = depths[index] + 1;
+            paths[index].NestLevel = depths[index] + 1;
         }
     }
 

@@ -4,13 +4,13 @@ namespace AlviNia.Sdk.PhoneTool;
 public readonly record struct PltPoint(float X, float Y);
 
 /// <summary>
-/// One pen-down run of a PLT file: its points, a nesting value kept in PathMeta, and whether it is
+/// One pen-down run of a PLT file: its points, its nesting depth + 1 (NestLevel), and whether it is
 /// closed (its start is re-set like any closed contour).
 /// </summary>
 public sealed class PltPath
 {
     public List<PltPoint> Points { get; } = new();
-    public int PathMeta { get; set; }
+    public int NestLevel { get; set; }
     public bool UseStandardReSet { get; set; }
 
     public float MinX => Points.Min(p => p.X);

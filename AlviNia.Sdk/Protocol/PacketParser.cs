@@ -1,3 +1,5 @@
+using System.Runtime.InteropServices;
+
 namespace AlviNia.Sdk.Protocol;
 
 /// <summary>
@@ -131,5 +133,5 @@ public static class PacketParser
     }
 
     private static int IndexOfSignal(List<byte> rx, byte[] signal) =>
-        System.Runtime.InteropServices.CollectionsMarshal.AsSpan(rx).IndexOf(signal);
+        CollectionsMarshal.AsSpan(rx).IndexOf(signal);
 }
