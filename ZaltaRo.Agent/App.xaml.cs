@@ -55,7 +55,7 @@ public partial class App : Application
 
         if (!signedInAndRegistered)
         {
-            if (!await services.GetRequiredService<IAuthService>().GetCurrentBearerAsync() && !await navigation.ShowLoginAsync())
+            if (!await services.GetRequiredService<IAuthService>().HasCurrentBearerAsync() && !await navigation.ShowLoginAsync())
             {
                 Shutdown();
                 return;

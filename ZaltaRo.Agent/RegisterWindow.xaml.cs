@@ -1,5 +1,4 @@
 using System.Windows;
-using System.Windows.Controls;
 using Microsoft.Extensions.DependencyInjection;
 using ZaltaRo.Agent.ViewModels;
 
@@ -24,7 +23,7 @@ namespace ZaltaRo.Agent
         {
         }
 
-        public bool RegistrationSuccess { get; private set; } = false;
+        public bool RegistrationSuccess { get; private set; }
 
         private void OnCloseRequested(bool success)
         {

@@ -1,18 +1,17 @@
-using System;
-using System.Threading.Tasks;
 using System.Windows;
+using System.Windows.Media;
 
 namespace ZaltaRo.Agent
 {
     public partial class ServerUnavailableWindow : Window
     {
-        private readonly Func<Task<(bool ok, bool unauth)>> _checkAsync;
+        private readonly Func<Task<(bool ok, bool reachable)>> _checkAsync;
 
         /// <summary>
-        /// The check returns ok and unauth; a result with either set (the server answered) closes
+        /// The check returns ok and reachable; a result with either set (the server answered) closes
         /// the dialog, otherwise it stays open for another retry.
         /// </summary>
-        public ServerUnavailableWindow(Func<Task<(bool ok, bool unauth)>> checkAsync)
+        public ServerUnavailableWindow(Func<Task<(bool ok, bool reachable)>> checkAsync)
         {
             InitializeComponent();
             _checkAsync = checkAsync;
@@ -29,7 +28,7 @@ namespace ZaltaRo.Agent
             RetryButton.IsEnabled = false;
             StatusTextBlock.Visibility = Visibility.Visible;
             StatusTextBlock.Text = ph.tm.CE();
-            StatusTextBlock.Foreground = System.Windows.Media.Brushes.Gray;
+            StatusTextBlock.Foreground = Brushes.Gray;
 
             try
             {
@@ -37,7 +36,7 @@ namespace ZaltaRo.Agent
                 var ok = result.ok;
                 // HasValidBearer takes the ok flag, and DialogResult is true even when ok is
                 // false.
-                if (ok || result.unauth)
+                if (ok || result.reachable)
                 {
                     HasValidBearer = ok;
                     DialogResult = true;
@@ -46,12 +45,12 @@ namespace ZaltaRo.Agent
                 }
 
                 StatusTextBlock.Text = ph.tm.Ce();
-                StatusTextBlock.Foreground = System.Windows.Media.Brushes.DarkOrange;
+                StatusTextBlock.Foreground = Brushes.DarkOrange;
             }
             catch (Exception)
             {
                 StatusTextBlock.Text = ph.tm.Ce();
-                StatusTextBlock.Foreground = System.Windows.Media.Brushes.DarkOrange;
+                StatusTextBlock.Foreground = Brushes.DarkOrange;
             }
             finally
             {

@@ -1,6 +1,3 @@
-using System;
-using System.Windows;
-
 namespace ZaltaRo.Agent.Infrastructure
 {
     /// <summary>

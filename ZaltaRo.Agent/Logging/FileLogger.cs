@@ -1,7 +1,5 @@
-using System;
 using System.Text;
 using Microsoft.Extensions.Logging;
-using ZaltaRo.Agent;
 
 namespace ZaltaRo.Agent.Logging
 {

@@ -82,7 +82,7 @@ public partial class BluetoothPageViewModel : ObservableObject, ILoadablePage
         {
             Initialize(_dispatcher);
         }
-        foreach (BluetoothDeviceDto? device in _bluetoothService.Devices)
+        foreach (BluetoothDeviceDto device in _bluetoothService.Devices)
         {
             // Matching by address keeps repeated loads from duplicating devices already in the
             // list.

@@ -40,7 +40,7 @@ namespace ZaltaRo.Agent.ViewModels
 
             // If we have a base URL, construct the full URL
             if (!string.IsNullOrWhiteSpace(baseApiUrl))
-                return baseApiUrl!.TrimEnd('/') + ApiRoutes.SegmentSeparator + imagePath!.TrimStart('/');
+                return baseApiUrl.TrimEnd('/') + ApiRoutes.SegmentSeparator + imagePath.TrimStart('/');
 
             // A relative path with no base address gives null, the same as having no image.
             return null;

@@ -1,5 +1,3 @@
-using ZaltaRo.Agent.Services;
-
 namespace ZaltaRo.Agent.ViewModels
 {
     public interface ILoadablePage

@@ -1,7 +1,3 @@
-using ZaltaRo.Agent.Services.Plotter;
-using ZaltaRo.Contracts.Dtos;
-
-
 namespace ZaltaRo.Agent.ViewModels
 {
     public enum MainSection

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -119,7 +120,7 @@ public partial class MembranePrintPageViewModel : ObservableObject
         IBluetoothDeviceService bluetoothService,
         IApplicationStatusService applicationStatus,
         ILecaloMaterialsClient materialsClient,
-        ZaltaRo.Agent.Services.IApiUrlProvider apiUrlProvider,
+        IApiUrlProvider apiUrlProvider,
         IPrintSessionStateService printSessionState,
         ILogger<MembranePrintPageViewModel> logger)
     {
@@ -243,7 +244,7 @@ public partial class MembranePrintPageViewModel : ObservableObject
 
         // Parsed with invariant culture, so "90" works under any locale; text that fails to parse
         // prints at 0 degrees.
-        if (!double.TryParse(Rotation, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var rotation))
+        if (!double.TryParse(Rotation, NumberStyles.Float, CultureInfo.InvariantCulture, out var rotation))
         {
             rotation = 0;
         }
@@ -274,7 +275,7 @@ public partial class MembranePrintPageViewModel : ObservableObject
         _plotterPrintService.PrintPhaseChanged += OnPrintPhaseChanged;
         try
         {
-            var (success, error, notificationMessage) = await _plotterPrintService.PrintLecaloFileAsync(
+            var (success, error, deviceName) = await _plotterPrintService.PrintLecaloFileAsync(
                 Membrane.Id,
                 SelectedMaterialOption?.Id,
                 SelectedCutType.Value,
@@ -286,11 +287,11 @@ public partial class MembranePrintPageViewModel : ObservableObject
 
             if (success)
             {
-                _logger.LogInformation("Печать завершена: MembraneId={MembraneId}, notification={Notification}.", Membrane.Id, notificationMessage ?? "нет");
+                _logger.LogInformation("Печать завершена: MembraneId={MembraneId}, notification={Notification}.", Membrane.Id, deviceName ?? "нет");
                 PrintStatusText = "Готово";
-                // A null notification becomes empty text, for example "Сообщение: \n\nОтвет
+                // A null device name becomes empty text, for example "Сообщение: \n\nОтвет
                 // плоттера получен.".
-                PrintResultText = "Сообщение: " + notificationMessage + "\n\nОтвет плоттера получен.";
+                PrintResultText = "Сообщение: " + deviceName + "\n\nОтвет плоттера получен.";
                 PrintResultBrush = Brushes.Green;
             }
             else
@@ -301,7 +302,7 @@ public partial class MembranePrintPageViewModel : ObservableObject
                 PrintResultBrush = Brushes.Red;
             }
 
-            _printSessionState.Complete(success, error, notificationMessage);
+            _printSessionState.Complete(success, error, deviceName);
         }
         catch (Exception ex)
         {

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Globalization;
 using App.Resources;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -271,8 +272,8 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
         var settings = PlotterProtocol.ParseVelocityForce(reply.responseText);
         if (settings.HasValue)
         {
-            Velocity = settings.Value.Item1.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            Force = settings.Value.Item2.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            Velocity = settings.Value.Item1.ToString(CultureInfo.InvariantCulture);
+            Force = settings.Value.Item2.ToString(CultureInfo.InvariantCulture);
             AppendDebugConsole(StringTable.GetString277(), StringTable.GetString421() + Velocity + StringTable.GetString422() + Force);
         }
         else
@@ -295,7 +296,7 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
     {
         (bool succeeded, string responseText) reply = await SendCommandAsync(StringTable.GetString413(), o => o.Contains(StringTable.GetString443(), StringComparison.OrdinalIgnoreCase));
         double? distance = PlotterProtocol.ParseHomeDistance(reply.responseText);
-        HomeDistance = distance?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? StringTable.GetString272();
+        HomeDistance = distance?.ToString(CultureInfo.InvariantCulture) ?? StringTable.GetString272();
         AppendDebugConsole(StringTable.GetString277(), StringTable.GetString414() + HomeDistance);
     }
 
@@ -332,11 +333,11 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
         // before anything is sent.
         if (int.TryParse(SetForceValue, out var result))
         {
-            (bool flag, _) = await SendCommandAsync(string.Format(StringTable.GetString338(), result), o => true, 5000, 250);
-            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString437() + result + StringTable.GetString438() + (flag ? StringTable.GetString428() : StringTable.GetString427()));
-            if (flag)
+            (bool sent, _) = await SendCommandAsync(string.Format(StringTable.GetString338(), result), o => true, 5000, 250);
+            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString437() + result + StringTable.GetString438() + (sent ? StringTable.GetString428() : StringTable.GetString427()));
+            if (sent)
             {
-                Force = result.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                Force = result.ToString(CultureInfo.InvariantCulture);
             }
         }
         else
@@ -349,11 +350,11 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
     {
         if (int.TryParse(SetSpeedValue, out var result))
         {
-            (bool flag, _) = await SendCommandAsync(string.Format(StringTable.GetString339(), result), o => true, 5000, 250);
-            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString440() + result + StringTable.GetString438() + (flag ? StringTable.GetString428() : StringTable.GetString427()));
-            if (flag)
+            (bool sent, _) = await SendCommandAsync(string.Format(StringTable.GetString339(), result), o => true, 5000, 250);
+            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString440() + result + StringTable.GetString438() + (sent ? StringTable.GetString428() : StringTable.GetString427()));
+            if (sent)
             {
-                Velocity = result.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                Velocity = result.ToString(CultureInfo.InvariantCulture);
             }
         }
         else
@@ -364,14 +365,14 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
 
     private async Task SaveParametersCoreAsync()
     {
-        (bool flag, _) = await SendCommandAsync(StringTable.GetString353(), o => true, 5000, 250);
-        AppendDebugConsole(StringTable.GetString277(), StringTable.GetString426() + (flag ? StringTable.GetString428() : StringTable.GetString427()));
+        (bool sent, _) = await SendCommandAsync(StringTable.GetString353(), o => true, 5000, 250);
+        AppendDebugConsole(StringTable.GetString277(), StringTable.GetString426() + (sent ? StringTable.GetString428() : StringTable.GetString427()));
     }
 
     private async Task TestCommandCoreAsync()
     {
-        (bool flag, _) = await SendCommandAsync(StringTable.GetString355(), o => true, 5000, 250);
-        AppendDebugConsole(StringTable.GetString277(), StringTable.GetString441() + (flag ? StringTable.GetString428() : StringTable.GetString427()));
+        (bool sent, _) = await SendCommandAsync(StringTable.GetString355(), o => true, 5000, 250);
+        AppendDebugConsole(StringTable.GetString277(), StringTable.GetString441() + (sent ? StringTable.GetString428() : StringTable.GetString427()));
     }
 
     private async Task SendRawCommandCoreAsync()
@@ -384,11 +385,11 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
         }
         else
         {
-            (bool succeeded, string responseText) tuple = await SendCommandAsync(trimmedOrEmpty, o => true, 6000, 400);
+            (bool succeeded, string responseText) reply = await SendCommandAsync(trimmedOrEmpty, o => true, 6000, 400);
             // SendCommandAsync has already set LastRawResponse. This replaces it with placeholder
             // text when the reply is blank.
-            LastRawResponse = string.IsNullOrWhiteSpace(tuple.responseText) ? StringTable.GetString430() : tuple.responseText;
-            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString431() + trimmedOrEmpty + StringTable.GetString432() + (tuple.succeeded ? StringTable.GetString434() : StringTable.GetString433()) + StringTable.GetString435() + LastRawResponse);
+            LastRawResponse = string.IsNullOrWhiteSpace(reply.responseText) ? StringTable.GetString430() : reply.responseText;
+            AppendDebugConsole(StringTable.GetString277(), StringTable.GetString431() + trimmedOrEmpty + StringTable.GetString432() + (reply.succeeded ? StringTable.GetString434() : StringTable.GetString433()) + StringTable.GetString435() + LastRawResponse);
         }
     }
 
@@ -443,17 +444,17 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
     // sends back. The session is always closed and the trace published, whatever the outcome.
     private async Task<(bool succeeded, string responseText)> SendCommandAsync(string command, Func<string, bool> isComplete, int timeoutMs = 5000, int settleDelayMs = 300)
     {
-        BluetoothDeviceDto bluetoothDeviceDto = _bluetoothDeviceService.SavedDevice;
+        BluetoothDeviceDto? device = _bluetoothDeviceService.SavedDevice;
         // A missing device or a blank address throws. RunExclusiveAsync reports it on the status
         // line and in the console, and nothing is sent.
-        if (bluetoothDeviceDto == null || string.IsNullOrWhiteSpace(bluetoothDeviceDto.Address))
+        if (device == null || string.IsNullOrWhiteSpace(device.Address))
         {
             throw new InvalidOperationException(StringTable.GetString448());
         }
         StringBuilder sb = new();
         List<string> capturedLines = [];
-        BluetoothSession session = null;
-        Action<string> traceHandler = null;
+        BluetoothSession? session = null;
+        Action<string>? traceHandler = null;
 
         void AppendTimestampedLine(string line)
         {
@@ -474,8 +475,8 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
 
         try
         {
-            AppendTimestampedLine(StringTable.GetString449() + bluetoothDeviceDto.Name + StringTable.GetString450() + bluetoothDeviceDto.Address + StringTable.GetString221());
-            session = new BluetoothSession(bluetoothDeviceDto.Address);
+            AppendTimestampedLine(StringTable.GetString449() + device.Name + StringTable.GetString450() + device.Address + StringTable.GetString221());
+            session = new BluetoothSession(device.Address);
             bool connected = await session.ConnectAsync(10000);
             AppendTimestampedLine(connected ? StringTable.GetString452() : StringTable.GetString451());
             if (!connected)
@@ -504,14 +505,14 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
             // The returned text is built from the trace lines, not from the receive result, which
             // is only logged. Lines that arrive during the settle delay are included. Once the
             // command is sent, succeeded is true even if the receive result is null.
-            string str;
+            string response;
             lock (capturedLines)
             {
-                str = string.Concat(capturedLines);
+                response = string.Concat(capturedLines);
             }
-            AppendTimestampedLine(StringTable.GetString457() + str);
-            LastRawResponse = str;
-            return (true, str);
+            AppendTimestampedLine(StringTable.GetString457() + response);
+            LastRawResponse = response;
+            return (true, response);
         }
         finally
         {
@@ -556,14 +557,14 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
         {
             return;
         }
-        string str = Environment.NewLine + StringTable.GetString279() + Environment.NewLine;
+        string separator = Environment.NewLine + StringTable.GetString279() + Environment.NewLine;
         // The separator is added only between traces, never before the first one.
-        TraceText = string.IsNullOrWhiteSpace(TraceText) ? traceText : TraceText + str + traceText;
+        TraceText = string.IsNullOrWhiteSpace(TraceText) ? traceText : TraceText + separator + traceText;
         // Empty pieces are dropped, so blank lines in a trace add no console entries.
-        string[] array = traceText.Split(new string[] { StringTable.GetString280(), StringTable.GetString281() }, StringSplitOptions.RemoveEmptyEntries);
-        for (int i = 0; i < array.Length; i++)
+        string[] lines = traceText.Split(new string[] { StringTable.GetString280(), StringTable.GetString281() }, StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i < lines.Length; i++)
         {
-            AppendDebugConsole(StringTable.GetString282(), array[i]);
+            AppendDebugConsole(StringTable.GetString282(), lines[i]);
         }
     }
 
@@ -613,14 +614,14 @@ public partial class PlotterDebugPageViewModel : ObservableObject, ILoadablePage
     // or a placeholder text if there is none.
     private static string ReadLatestLogTail()
     {
-        string text = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringTable.GetString159());
-        if (!Directory.Exists(text))
+        string logFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringTable.GetString159());
+        if (!Directory.Exists(logFolder))
         {
             return StringTable.GetString288();
         }
         // The newest file is chosen by last write time. FirstOrDefault gives null when no file
         // matches the pattern.
-        string path = Directory.GetFiles(text, StringTable.GetString289()).OrderByDescending(File.GetLastWriteTime).FirstOrDefault();
+        string? path = Directory.GetFiles(logFolder, StringTable.GetString289()).OrderByDescending(File.GetLastWriteTime).FirstOrDefault();
         if (path == null)
         {
             return StringTable.GetString290();

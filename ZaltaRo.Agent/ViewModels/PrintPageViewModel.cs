@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Globalization;
-using System.Threading.Tasks;
 using System.Windows.Media;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -157,14 +156,14 @@ public partial class PrintPageViewModel : ObservableObject
 
         try
         {
-            var (success, message, plotterResponse) = await _plotterPrintService.PrintLecaloFileAsync(
+            var (success, message, deviceName) = await _plotterPrintService.PrintLecaloFileAsync(
                 fileId, null, SelectedCutType.Value, rotation, MirrorX, MirrorY, ExchangeXY, CenterOnSheet);
 
             if (success)
             {
-                _logger.LogInformation("Utstedelse vellykket: Id={FileId}, Plotter={Response}", fileId, plotterResponse ?? "N/A");
+                _logger.LogInformation("Utstedelse vellykket: Id={FileId}, Plotter={Response}", fileId, deviceName ?? "N/A");
                 PrintStatusText = "Klar ✓";
-                PrintResultText = $"✓ {plotterResponse}  (OK)";
+                PrintResultText = $"✓ {deviceName}  (OK)";
                 PrintResultBrush = Brushes.Green;
             }
             else
@@ -176,7 +175,7 @@ public partial class PrintPageViewModel : ObservableObject
             }
 
             // Marker som fullført/feilet i felles status
-            _printSessionState.Complete(success, message, plotterResponse);
+            _printSessionState.Complete(success, message, deviceName);
         }
         catch (Exception ex)
         {

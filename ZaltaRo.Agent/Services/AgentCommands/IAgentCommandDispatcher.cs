@@ -1,6 +1,3 @@
-using System;
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.AgentCommands;
 
 namespace ZaltaRo.Agent.Services.AgentCommands

@@ -71,7 +71,7 @@ namespace ZaltaRo.Agent.Services.Auth
         public Task<bool> HasSavedCredentialsAsync(CancellationToken cancellationToken = default) => _storage.HasSavedCredentialsAsync(cancellationToken);
 
         /// <summary>A stored token that has not expired, else a successful refresh.</summary>
-        public async Task<bool> GetCurrentBearerAsync(CancellationToken cancellationToken = default)
+        public async Task<bool> HasCurrentBearerAsync(CancellationToken cancellationToken = default)
         {
             var expiry = await _storage.GetAccessTokenExpiryAsync(cancellationToken);
             IsAuthenticated = await _storage.HasTokensAsync(cancellationToken) && expiry > DateTime.UtcNow

@@ -1,5 +1,3 @@
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.Dtos;
 using ZaltaRo.Contracts.Models;
 
@@ -20,9 +18,9 @@ namespace ZaltaRo.Agent.Services.Auth
         Task<bool> HasSavedCredentialsAsync(CancellationToken cancellationToken = default);
 
         /// <summary>
-        /// Despite its name, this returns only whether a bearer is available, not the token itself.
+        /// Whether a bearer is available (a stored token that has not expired, else a refreshed one).
         /// </summary>
-        Task<bool> GetCurrentBearerAsync(CancellationToken cancellationToken = default);
+        Task<bool> HasCurrentBearerAsync(CancellationToken cancellationToken = default);
 
         /// <summary>
         /// Synchronous flag, so it reflects state from earlier async calls rather than checking

@@ -1,7 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.Dtos;
 
 namespace ZaltaRo.Agent.Services.Bluetooth

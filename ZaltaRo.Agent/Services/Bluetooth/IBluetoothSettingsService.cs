@@ -1,5 +1,3 @@
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.Dtos;
 
 namespace ZaltaRo.Agent.Services.Bluetooth

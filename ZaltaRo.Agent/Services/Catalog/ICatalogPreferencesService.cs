@@ -1,5 +1,3 @@
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Agent.ViewModels;
 
 namespace ZaltaRo.Agent.Services.Catalog

@@ -1,6 +1,3 @@
-using System.Threading;
-using System.Threading.Tasks;
-
 namespace ZaltaRo.Agent.Services.Hub
 {
     public interface IAgentHubConnection

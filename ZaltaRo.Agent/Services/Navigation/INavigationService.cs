@@ -1,5 +1,3 @@
-using System.Threading.Tasks;
-
 namespace ZaltaRo.Agent.Services.Navigation
 {
     public interface INavigationService

@@ -1,5 +1,3 @@
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.AgentCommands.Commands.PrintLecaloFile;
 
 namespace ZaltaRo.Agent.Services.Plotter

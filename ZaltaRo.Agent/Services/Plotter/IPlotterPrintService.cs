@@ -1,6 +1,3 @@
-using System;
-using System.Threading;
-using System.Threading.Tasks;
 using ZaltaRo.Contracts.Enums;
 
 namespace ZaltaRo.Agent.Services.Plotter
