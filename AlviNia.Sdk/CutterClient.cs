@@ -208,35 +208,35 @@ public sealed class CutterClient : IDisposable
         // The registers are read one after another, each with its own retries, so one failure ends
         // the whole snapshot and discards what was read.
         byte status = await ReadByteAsync(new ReadDeviceStatus(), ct).ConfigureAwait(false);
-        var idR = await SendAsync(new ReadDeviceId(), ct: ct).ConfigureAwait(false);
+        var idReply = await SendAsync(new ReadDeviceId(), ct: ct).ConfigureAwait(false);
         // Bluetooth: C + последние 4 hex-символа.
-        string idHex = Convert.ToHexString(idR.Payload);
+        string idHex = Convert.ToHexString(idReply.Payload);
         // Takes the last four hex characters of the ID, e.g. payload …12AB gives "C12AB"; with
         // fewer than two ID bytes the result is empty.
-        string bleNo = idHex.Length >= 4 ? "C" + idHex[^4..] : string.Empty;
-        string sw = await ReadAsciiAsync(new ReadSoftVersion(), ct).ConfigureAwait(false);
-        string hw = await ReadAsciiAsync(new ReadHardwareVersion(), ct).ConfigureAwait(false);
+        string bluetoothNumber = idHex.Length >= 4 ? "C" + idHex[^4..] : string.Empty;
+        string softVersion = await ReadAsciiAsync(new ReadSoftVersion(), ct).ConfigureAwait(false);
+        string hardwareVersion = await ReadAsciiAsync(new ReadHardwareVersion(), ct).ConfigureAwait(false);
         short speed = await ReadInt16Async(new ReadSpeed(), ct).ConfigureAwait(false);
         short pressure = await ReadInt16Async(new ReadPressure(), ct).ConfigureAwait(false);
-        short bx = await ReadInt16Async(new ReadBaseX(), ct).ConfigureAwait(false);
-        short by = await ReadInt16Async(new ReadBaseY(), ct).ConfigureAwait(false);
-        short sx = await ReadInt16Async(new ReadScaleX(), ct).ConfigureAwait(false);
-        short sy = await ReadInt16Async(new ReadScaleY(), ct).ConfigureAwait(false);
-        byte ap = await ReadByteAsync(new ReadAutoPager(), ct).ConfigureAwait(false);
+        short baseX = await ReadInt16Async(new ReadBaseX(), ct).ConfigureAwait(false);
+        short baseY = await ReadInt16Async(new ReadBaseY(), ct).ConfigureAwait(false);
+        short scaleX = await ReadInt16Async(new ReadScaleX(), ct).ConfigureAwait(false);
+        short scaleY = await ReadInt16Async(new ReadScaleY(), ct).ConfigureAwait(false);
+        byte autoPager = await ReadByteAsync(new ReadAutoPager(), ct).ConfigureAwait(false);
         byte light = await ReadByteAsync(new ReadLight(), ct).ConfigureAwait(false);
         return new DeviceInfo
         {
             DeviceIdHex = idHex,
-            BluetoothNumber = bleNo,
-            SoftVersion = sw,
-            HardwareVersion = hw,
+            BluetoothNumber = bluetoothNumber,
+            SoftVersion = softVersion,
+            HardwareVersion = hardwareVersion,
             Speed = speed,
             Pressure = pressure,
-            BaseX = bx,
-            BaseY = by,
-            ScaleX = sx,
-            ScaleY = sy,
-            AutoPager = ap,
+            BaseX = baseX,
+            BaseY = baseY,
+            ScaleX = scaleX,
+            ScaleY = scaleY,
+            AutoPager = autoPager,
             Light = light,
             Status = status,
         };
